@@ -1,0 +1,32 @@
+using System.Windows;
+using System.Windows.Controls;
+using WPFwindows._192_168_170_129;
+namespace WPFwindows
+{
+    /// <summary>
+    /// Interaction logic for GetRingMenuItemFromInterNetWindow.xaml
+    /// </summary>
+    public partial class GetRingMenuItemFromInterNetWindow : Window
+    {
+        private string currentGettingLabel = "";
+
+        public GetRingMenuItemFromInterNetWindow(string label)
+        {
+            InitializeComponent();
+            currentGettingLabel = label;
+            // Subscribing to Loaded defers the service call until the window has been laid out, so
+            // it is visible before the request starts.
+            this.Loaded += new RoutedEventHandler(GetRingMenuItemFromInterNetWindow_Loaded);
+        }
+
+        private void GetRingMenuItemFromInterNetWindow_Loaded(object sender, RoutedEventArgs e)
+        {
+           
+            _192_168_170_129.Service1Client client = new _192_168_170_129.Service1Client();
+            // GetData runs synchronously on the UI thread, so the window stays unresponsive until
+            // the reply arrives or the call fails.
+            MessageBox.Show(client.GetData(200));
+
+        }
+    }
+}
