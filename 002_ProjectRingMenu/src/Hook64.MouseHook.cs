@@ -51,4 +51,47 @@ namespace ProjectRingMenu
         Forward = 1,
         Backward = -1
     }
+
+    /// <summary>
+    /// Global low-level mouse hook. It is installed on construction and removed by Dispose. A
+    /// mouse event whose handler sets Cancel is swallowed.
+    /// </summary>
+    class MouseHook : IDisposable
+    {
+        // The delegate is kept in a field so the collector cannot free it while Windows calls it.
+        private Win32Helper.HookProc hookProc;
+        private IntPtr hook;
+
+        public event MouseHookedEventHandler MouseHooked;
+
+        public MouseHook()
+        {
+            hookProc = new Win32Helper.HookProc(this.hookCallback);
+            hook = Win32Helper.SetWindowsHookEx(Win32Helper.WH_MOUSE_LL, hookProc, Marshal.GetHINSTANCE(typeof(MouseHook).Module), 0);
+        }
+
+        private IntPtr hookCallback(int nCode, IntPtr wParam, IntPtr lParam)
+        {
+            if (nCode >= 0 && MouseHooked != null)
+            {
+                MouseState state = (MouseState)Marshal.PtrToStructure(lParam, typeof(MouseState));
+                MouseHookedEventArgs e = new MouseHookedEventArgs((MouseMessage)wParam.ToInt32(), ref state);
+                MouseHooked(this, e);
+                if (e.Cancel)
+                {
+                    return new IntPtr(1);
+                }
+            }
+            return Win32Helper.CallNextHookEx(hook, nCode, wParam, lParam);
+        }
+
+        public void Dispose()
+        {
+            if (hook != IntPtr.Zero)
+            {
+                Win32Helper.UnhookWindowsHookEx(hook);
+                hook = IntPtr.Zero;
+            }
+        }
+    }
 }
