@@ -65,3 +65,16 @@ namespace RingMenuForOS
 
     }
 }
+
+namespace RingMenuForOS
+{
+    /// <summary>
+    /// Where an aligned item goes: nowhere special, first or last.
+    /// </summary>
+    enum AlignType
+    {
+        None,
+        Top,
+        Bottom
+    }
+}

@@ -5,11 +5,51 @@ using System.Runtime.InteropServices;
 using ProjectRingMenu;
 using WPFwindows;
 using System.Windows;
-using ShellAPI;
+using static RingMenuForOS.ShellAPI;
 using RingMenuForOS.www_ringmenu_jp;
 
 namespace RingMenuForOS
 {
+    /// <summary>
+    /// Method order is fixed by the vtable, as in IContextMenu3. GetCommandString writes the
+    /// verb or help text into the byte buffer: ANSI bytes for the A flags, UTF-16 for the W flags.
+    /// </summary>
+    [Guid("000214e4-0000-0000-c000-000000000046")]
+    [ComImport]
+    [InterfaceType(ComInterfaceType.InterfaceIsIUnknown)]
+    public interface IContextMenu
+    {
+        [PreserveSig]
+        int QueryContextMenu(IntPtr hmenu, uint iMenu, uint idCmdFirst, uint idCmdLast, CMF uFlags);
+
+        [PreserveSig]
+        int InvokeCommand(ref CMINVOKECOMMANDINFOEX info);
+
+        [PreserveSig]
+        int GetCommandString(uint idcmd, GCS uflags, uint reserved, [Out, MarshalAs(UnmanagedType.LPArray)] byte[] commandstring, int cch);
+    }
+
+    /// <summary>
+    /// IContextMenu with HandleMenuMsg, in vtable order.
+    /// </summary>
+    [Guid("000214f4-0000-0000-c000-000000000046")]
+    [ComImport]
+    [InterfaceType(ComInterfaceType.InterfaceIsIUnknown)]
+    public interface IContextMenu2
+    {
+        [PreserveSig]
+        int QueryContextMenu(IntPtr hmenu, uint iMenu, uint idCmdFirst, uint idCmdLast, CMF uFlags);
+
+        [PreserveSig]
+        int InvokeCommand(ref CMINVOKECOMMANDINFOEX info);
+
+        [PreserveSig]
+        int GetCommandString(uint idcmd, GCS uflags, uint reserved, [Out, MarshalAs(UnmanagedType.LPArray)] byte[] commandstring, int cch);
+
+        [PreserveSig]
+        int HandleMenuMsg(uint uMsg, IntPtr wParam, IntPtr lParam);
+    }
+
     /// <summary>
     /// The methods must stay in this exact order, since COM calls go by vtable slot and not by
     /// name; reordering or removing one calls the wrong function.

@@ -236,7 +236,7 @@ namespace RingMenuForOS
             for (int i = 0; i < itemCount; i++)
             {
                 System.Text.StringBuilder sb = new System.Text.StringBuilder(1024);
-                Win32Helper.GetMenuString(menuHandle, i, sb, sb.Capacity, Win32Helper.MFMENU.MF_BYPOSITION);
+                Win32Helper.GetMenuString(menuHandle, i, sb, sb.Capacity, ShellLib.MFMENU.MF_BYPOSITION);
 
                 // 指定したメニューと同じか比較する
                 if (sb.ToString() == cmd) return true;
@@ -371,7 +371,7 @@ namespace RingMenuForOS
             for (int i = 0; i < itemCount; i++)
             {
                 System.Text.StringBuilder sb = new System.Text.StringBuilder(1024);
-                Win32Helper.GetMenuString(menuHandle, i, sb, sb.Capacity, Win32Helper.MFMENU.MF_BYPOSITION);
+                Win32Helper.GetMenuString(menuHandle, i, sb, sb.Capacity, ShellLib.MFMENU.MF_BYPOSITION);
                 // Empty strings are added too, so list positions follow the menu item positions at
                 // each level.
                 list.Add(sb.ToString());

@@ -715,7 +715,7 @@ namespace RingMenuForOS
                     for (int i = 0; i < cnt; i++)
                     {
                         StringBuilder menuLabel = new StringBuilder(1024);
-                        Win32Helper.GetMenuString(hMenu, i, menuLabel, menuLabel.Capacity, Win32Helper.MFMENU.MF_BYPOSITION);
+                        Win32Helper.GetMenuString(hMenu, i, menuLabel, menuLabel.Capacity, ShellLib.MFMENU.MF_BYPOSITION);
                         //メニュー項目を取得.
                         menuList.Add(menuLabel.ToString());
                     }
@@ -776,7 +776,7 @@ namespace RingMenuForOS
             for (int i = 0; i < cnt; i++)
             {
                 StringBuilder menuLabel = new StringBuilder(1024);
-                Win32Helper.GetMenuString(contextMenu, i, menuLabel, menuLabel.Capacity, Win32Helper.MFMENU.MF_BYPOSITION);
+                Win32Helper.GetMenuString(contextMenu, i, menuLabel, menuLabel.Capacity, ShellLib.MFMENU.MF_BYPOSITION);
                 //メニュー１段目.
                 String parentMenuLabel = parentMenuLabels + menuLabel.ToString();
                 if (parentMenuLabel == cmd)

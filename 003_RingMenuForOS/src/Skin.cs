@@ -158,6 +158,12 @@ namespace RingMenuForOS
             if (node.Attributes["description"] != null)
                 item.Description = node.Attributes["description"].Value;
 
+            if (node.Attributes["link"] != null)
+                item.MethodName = node.Attributes["link"].Value;
+
+            if (node.Attributes["value"] != null)
+                item.Value = node.Attributes["value"].Value;
+
             SoundSetting setting = new SoundSetting();
             item.Tag = setting;
 

@@ -121,7 +121,110 @@ namespace UnsafeAssembly
             UInt32 dwFreeType);
 
         [DllImport("kernel32.dll", SetLastError = true)]
+        public static extern bool WriteProcessMemory(
+            IntPtr hProcess,
+            IntPtr lpBaseAddress,
+            byte[] lpBuffer,
+            UIntPtr nSize,
+            IntPtr lpNumberOfBytesWritten);
+
+        [DllImport("kernel32.dll", SetLastError = true)]
         public static extern bool CloseHandle(IntPtr hObject);
+
+        /// <summary>
+        /// Index of the button at (x, y), in client coordinates, of a toolbar that lives in
+        /// another process; -1 when the point is on no button or the toolbar cannot be reached.
+        /// The point is written into a buffer allocated in that process, as TB_HITTEST reads it
+        /// there.
+        /// </summary>
+        public static int HitTestTBButton(IntPtr hToolbar, int x, int y)
+        {
+            UInt32 processId;
+            GetWindowThreadProcessId(hToolbar, out processId);
+            IntPtr hProcess = OpenProcess(ProcessRights.VM_OPERATION | ProcessRights.VM_READ | ProcessRights.VM_WRITE | ProcessRights.QUERY_INFORMATION, false, processId);
+            if (hProcess == IntPtr.Zero)
+            {
+                return -1;
+            }
+            IntPtr ipRemoteBuffer = VirtualAllocEx(hProcess, IntPtr.Zero, new UIntPtr(8), MemAllocationType.COMMIT, MemoryProtection.PAGE_READWRITE);
+            int index = -1;
+            if (ipRemoteBuffer != IntPtr.Zero)
+            {
+                byte[] point = new byte[8];
+                BitConverter.GetBytes(x).CopyTo(point, 0);
+                BitConverter.GetBytes(y).CopyTo(point, 4);
+                if (WriteProcessMemory(hProcess, ipRemoteBuffer, point, new UIntPtr(8), IntPtr.Zero))
+                {
+                    index = SendMessage(hToolbar.ToInt32(), TB.HITTEST, 0, ipRemoteBuffer.ToInt32());
+                }
+                VirtualFreeEx(hProcess, ipRemoteBuffer, UIntPtr.Zero, MemAllocationType.RELEASE);
+            }
+            CloseHandle(hProcess);
+            return index < 0 ? -1 : index;
+        }
+
+        /// <summary>
+        /// Reads button index of a toolbar that lives in another process (the taskbar's, in
+        /// Explorer): the button itself, its text, and the window handle its data points to
+        /// (IntPtr.Zero for a group's header, whose data is empty). The messages write into a
+        /// buffer allocated in that process, which is then read back here. False when the
+        /// process, the buffer or the button cannot be reached.
+        /// </summary>
+        public static bool GetTBButton(IntPtr hToolbar, int index, ref TBBUTTON tbButton, ref string text, ref IntPtr ipWindowHandle)
+        {
+            const int BUFFER_SIZE = 0x1000;
+            UInt32 processId;
+            GetWindowThreadProcessId(hToolbar, out processId);
+            IntPtr hProcess = OpenProcess(ProcessRights.VM_OPERATION | ProcessRights.VM_READ | ProcessRights.VM_WRITE | ProcessRights.QUERY_INFORMATION, false, processId);
+            if (hProcess == IntPtr.Zero)
+            {
+                return false;
+            }
+            IntPtr ipRemoteBuffer = VirtualAllocEx(hProcess, IntPtr.Zero, new UIntPtr(BUFFER_SIZE), MemAllocationType.COMMIT, MemoryProtection.PAGE_READWRITE);
+            if (ipRemoteBuffer == IntPtr.Zero)
+            {
+                CloseHandle(hProcess);
+                return false;
+            }
+            IntPtr ipLocalBuffer = Marshal.AllocHGlobal(BUFFER_SIZE);
+            try
+            {
+                int size = Marshal.SizeOf(typeof(TBBUTTON));
+                if (SendMessage(hToolbar.ToInt32(), TB.GETBUTTON, index, ipRemoteBuffer.ToInt32()) == 0
+                    || !ReadProcessMemory(hProcess, ipRemoteBuffer, ipLocalBuffer, new UIntPtr((uint)size), IntPtr.Zero))
+                {
+                    return false;
+                }
+                tbButton = (TBBUTTON)Marshal.PtrToStructure(ipLocalBuffer, typeof(TBBUTTON));
+
+                // The data of a window's button points at a record that starts with its handle.
+                ipWindowHandle = IntPtr.Zero;
+                if (tbButton.dwData != 0)
+                {
+                    if (!ReadProcessMemory(hProcess, new IntPtr(tbButton.dwData), ipLocalBuffer, new UIntPtr(4), IntPtr.Zero))
+                    {
+                        return false;
+                    }
+                    ipWindowHandle = new IntPtr(Marshal.ReadInt32(ipLocalBuffer));
+                }
+
+                // The text is UTF-16; the reply is its length in characters, or -1 for none.
+                text = string.Empty;
+                int length = SendMessage(hToolbar.ToInt32(), TB.GETBUTTONTEXTW, tbButton.idCommand, ipRemoteBuffer.ToInt32());
+                if (length > 0 && (length + 1) * 2 <= BUFFER_SIZE
+                    && ReadProcessMemory(hProcess, ipRemoteBuffer, ipLocalBuffer, new UIntPtr((uint)((length + 1) * 2)), IntPtr.Zero))
+                {
+                    text = Marshal.PtrToStringUni(ipLocalBuffer, length);
+                }
+                return true;
+            }
+            finally
+            {
+                Marshal.FreeHGlobal(ipLocalBuffer);
+                VirtualFreeEx(hProcess, ipRemoteBuffer, UIntPtr.Zero, MemAllocationType.RELEASE);
+                CloseHandle(hProcess);
+            }
+        }
     } // EOC Unsafe
 
     internal class TB
@@ -136,6 +239,7 @@ namespace UnsafeAssembly
         public const int CUSTOMIZE = 1051;
         public const int GETBUTTONTEXTA = 1069;
         public const int GETBUTTONTEXTW = 1099;
+        public const int HITTEST = 1093;
     } // EOC TB
 
     internal class WM

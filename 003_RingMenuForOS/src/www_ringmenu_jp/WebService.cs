@@ -76,4 +76,22 @@ namespace RingMenuForOS.www_ringmenu_jp
         [OperationContractAttribute(Action = "http://tempuri.org/IRingMenuService/GetRingMenuOriginalItem", ReplyAction = "http://tempuri.org/IRingMenuService/GetRingMenuOriginalItemResponse")]
         RingMenuItemOriginalData GetRingMenuOriginalItem(string name);
     }
+
+    /// <summary>
+    /// Data contracts of the web service's replies and metadata.
+    /// </summary>
+    [DataContractAttribute(Name = "ReplyItem")]
+    public class ReplyItem
+    {
+    }
+
+    [DataContractAttribute(Name = "ReplyIconPath")]
+    public class ReplyIconPath
+    {
+    }
+
+    [DataContractAttribute(Name = "RingMenuItemOriginalData")]
+    public class RingMenuItemOriginalData
+    {
+    }
 }
