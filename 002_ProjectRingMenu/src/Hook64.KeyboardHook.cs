@@ -45,45 +45,27 @@ namespace ProjectRingMenu
     }
 
     /// <summary>
-    /// Global low-level keyboard hook. It is installed on construction and removed by Dispose.
-    /// A key whose handler sets Cancel is swallowed.
+    /// Global low-level keyboard hook: raises KeyboardHooked for each keyboard event of the desktop.
     /// </summary>
-    class KeyboardHook : IDisposable
+    class KeyboardHook : LowLevelHook
     {
-        // The delegate is kept in a field so the collector cannot free it while Windows calls it.
-        private Win32Helper.HookProc hookProc;
-        private IntPtr hook;
-
         public event KeyboardHookedEventHandler KeyboardHooked;
 
         public KeyboardHook()
+            : base(Win32Helper.WH_KEYBOARD_LL)
         {
-            hookProc = new Win32Helper.HookProc(this.hookCallback);
-            hook = Win32Helper.SetWindowsHookEx(Win32Helper.WH_KEYBOARD_LL, hookProc, Marshal.GetHINSTANCE(typeof(KeyboardHook).Module), 0);
         }
 
-        private IntPtr hookCallback(int nCode, IntPtr wParam, IntPtr lParam)
+        protected override bool onHooked(IntPtr wParam, IntPtr lParam)
         {
-            if (nCode >= 0 && KeyboardHooked != null)
+            if (KeyboardHooked == null)
             {
-                KeyboardState state = (KeyboardState)Marshal.PtrToStructure(lParam, typeof(KeyboardState));
-                KeyboardHookedEventArgs e = new KeyboardHookedEventArgs((KeyboardMessage)wParam.ToInt32(), ref state);
-                KeyboardHooked(this, e);
-                if (e.Cancel)
-                {
-                    return new IntPtr(1);
-                }
+                return false;
             }
-            return Win32Helper.CallNextHookEx(hook, nCode, wParam, lParam);
-        }
-
-        public void Dispose()
-        {
-            if (hook != IntPtr.Zero)
-            {
-                Win32Helper.UnhookWindowsHookEx(hook);
-                hook = IntPtr.Zero;
-            }
+            KeyboardState state = (KeyboardState)Marshal.PtrToStructure(lParam, typeof(KeyboardState));
+            KeyboardHookedEventArgs e = new KeyboardHookedEventArgs((KeyboardMessage)wParam.ToInt32(), ref state);
+            KeyboardHooked(this, e);
+            return e.Cancel;
         }
     }
 }

@@ -53,45 +53,27 @@ namespace ProjectRingMenu
     }
 
     /// <summary>
-    /// Global low-level mouse hook. It is installed on construction and removed by Dispose. A
-    /// mouse event whose handler sets Cancel is swallowed.
+    /// Global low-level mouse hook: raises MouseHooked for each mouse event of the desktop.
     /// </summary>
-    class MouseHook : IDisposable
+    class MouseHook : LowLevelHook
     {
-        // The delegate is kept in a field so the collector cannot free it while Windows calls it.
-        private Win32Helper.HookProc hookProc;
-        private IntPtr hook;
-
         public event MouseHookedEventHandler MouseHooked;
 
         public MouseHook()
+            : base(Win32Helper.WH_MOUSE_LL)
         {
-            hookProc = new Win32Helper.HookProc(this.hookCallback);
-            hook = Win32Helper.SetWindowsHookEx(Win32Helper.WH_MOUSE_LL, hookProc, Marshal.GetHINSTANCE(typeof(MouseHook).Module), 0);
         }
 
-        private IntPtr hookCallback(int nCode, IntPtr wParam, IntPtr lParam)
+        protected override bool onHooked(IntPtr wParam, IntPtr lParam)
         {
-            if (nCode >= 0 && MouseHooked != null)
+            if (MouseHooked == null)
             {
-                MouseState state = (MouseState)Marshal.PtrToStructure(lParam, typeof(MouseState));
-                MouseHookedEventArgs e = new MouseHookedEventArgs((MouseMessage)wParam.ToInt32(), ref state);
-                MouseHooked(this, e);
-                if (e.Cancel)
-                {
-                    return new IntPtr(1);
-                }
+                return false;
             }
-            return Win32Helper.CallNextHookEx(hook, nCode, wParam, lParam);
-        }
-
-        public void Dispose()
-        {
-            if (hook != IntPtr.Zero)
-            {
-                Win32Helper.UnhookWindowsHookEx(hook);
-                hook = IntPtr.Zero;
-            }
+            MouseState state = (MouseState)Marshal.PtrToStructure(lParam, typeof(MouseState));
+            MouseHookedEventArgs e = new MouseHookedEventArgs((MouseMessage)wParam.ToInt32(), ref state);
+            MouseHooked(this, e);
+            return e.Cancel;
         }
     }
 }
