@@ -16,9 +16,7 @@ namespace RingMenuForOS
         /// </summary>
         public enum ShellLinkDisplayMode : int
         {
-            Normal = 1,
-            Maximized = 3,
-            Minimized = 7
+            Normal = 1
         }
 
         /// <summary>

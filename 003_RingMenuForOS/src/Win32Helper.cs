@@ -14,7 +14,6 @@ namespace RingMenuForOS
             WM_SYSCOMMAND = 0x0112,
             WM_RBUTTONDOWN = 0x0204,
             WM_RBUTTONUP = 0x0205,
-            TB_GETITEMRECT = 0x041D,
             TB_BUTTONCOUNT = 0x0418
         }
 
