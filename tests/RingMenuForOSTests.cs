@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Runtime.InteropServices;
 using System.Text;
 using System.Windows.Forms;
 using System.Xml;
@@ -94,6 +95,22 @@ namespace RingMenu.Tests
             {
                 Registry.ClassesRoot.DeleteSubKeyTree("Applications\\" + name);
             }
+        }
+
+        /// <summary>
+        /// Records that other processes or the shell fill in: their pointer-sized fields follow
+        /// the bitness of this process.
+        /// </summary>
+        [Fact]
+        public void NativeRecordsHavePointerSizedHandles()
+        {
+            Assert.Equal(IntPtr.Size * 3, Marshal.SizeOf(typeof(ShellLib.STGMEDIUM)));
+        }
+
+        [Fact]
+        public void CreateShortcutAndRefreshAreDifferentExplorerCommands()
+        {
+            Assert.NotEqual(ShellLib.WMCommandWparam.Reflesh, ShellLib.WMCommandWparam.CreateShortcutOfCurrentFile);
         }
 
         private static string writeSettingFile(string checkAlways)

@@ -1,3 +1,4 @@
+using System;
 using System.Runtime.InteropServices;
 
 namespace ShellLib {
@@ -7,8 +8,8 @@ namespace ShellLib {
     [StructLayout( LayoutKind.Sequential )]
     public struct STGMEDIUM {
         public uint tymed;
-        public uint hGlobal;
-        public uint pUnkForRelease;
+        public IntPtr hGlobal;
+        public IntPtr pUnkForRelease;
     }
     public enum TYMED : uint {
         TYMED_HGLOBAL = 1u,

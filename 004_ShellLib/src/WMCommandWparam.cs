@@ -32,7 +32,7 @@ namespace ShellLib
         /// <summary>
         /// ショートカットの作成
         /// </summary>
-        CreateShortcutOfCurrentFile = 0x0000A220,
+        CreateShortcutOfCurrentFile = 0x00007010,
         /// <summary>
         /// 最新の情報に更新
         /// </summary>
