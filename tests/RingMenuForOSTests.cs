@@ -104,6 +104,8 @@ namespace RingMenu.Tests
         [Fact]
         public void NativeRecordsHavePointerSizedHandles()
         {
+            Assert.Equal(IntPtr.Size == 8 ? 16 : 12, Marshal.OffsetOf(typeof(UnsafeAssembly.TBBUTTON), "dwData").ToInt32());
+            Assert.Equal(IntPtr.Size == 8 ? 32 : 20, Marshal.SizeOf(typeof(UnsafeAssembly.TBBUTTON)));
             Assert.Equal(IntPtr.Size * 3, Marshal.SizeOf(typeof(ShellLib.STGMEDIUM)));
         }
 

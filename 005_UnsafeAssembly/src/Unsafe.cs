@@ -67,7 +67,7 @@ namespace UnsafeAssembly
         } // EOC ProcessRights
 
         [DllImport("user32")]
-        internal static extern int SendMessage(int hWnd, int MSG, int wParam, int lParam);
+        internal static extern IntPtr SendMessage(IntPtr hWnd, int MSG, IntPtr wParam, IntPtr lParam);
 
         /// <summary>
         /// The return value is the thread id, and the process id arrives through the out parameter.
@@ -155,7 +155,7 @@ namespace UnsafeAssembly
                 BitConverter.GetBytes(y).CopyTo(point, 4);
                 if (WriteProcessMemory(hProcess, ipRemoteBuffer, point, new UIntPtr(8), IntPtr.Zero))
                 {
-                    index = SendMessage(hToolbar.ToInt32(), TB.HITTEST, 0, ipRemoteBuffer.ToInt32());
+                    index = (int)SendMessage(hToolbar, TB.HITTEST, IntPtr.Zero, ipRemoteBuffer).ToInt64();
                 }
                 VirtualFreeEx(hProcess, ipRemoteBuffer, UIntPtr.Zero, MemAllocationType.RELEASE);
             }
@@ -190,7 +190,7 @@ namespace UnsafeAssembly
             try
             {
                 int size = Marshal.SizeOf(typeof(TBBUTTON));
-                if (SendMessage(hToolbar.ToInt32(), TB.GETBUTTON, index, ipRemoteBuffer.ToInt32()) == 0
+                if (SendMessage(hToolbar, TB.GETBUTTON, new IntPtr(index), ipRemoteBuffer) == IntPtr.Zero
                     || !ReadProcessMemory(hProcess, ipRemoteBuffer, ipLocalBuffer, new UIntPtr((uint)size), IntPtr.Zero))
                 {
                     return false;
@@ -199,18 +199,18 @@ namespace UnsafeAssembly
 
                 // The data of a window's button points at a record that starts with its handle.
                 ipWindowHandle = IntPtr.Zero;
-                if (tbButton.dwData != 0)
+                if (tbButton.dwData != IntPtr.Zero)
                 {
-                    if (!ReadProcessMemory(hProcess, new IntPtr(tbButton.dwData), ipLocalBuffer, new UIntPtr(4), IntPtr.Zero))
+                    if (!ReadProcessMemory(hProcess, tbButton.dwData, ipLocalBuffer, new UIntPtr((uint)IntPtr.Size), IntPtr.Zero))
                     {
                         return false;
                     }
-                    ipWindowHandle = new IntPtr(Marshal.ReadInt32(ipLocalBuffer));
+                    ipWindowHandle = Marshal.ReadIntPtr(ipLocalBuffer);
                 }
 
                 // The text is UTF-16; the reply is its length in characters, or -1 for none.
                 text = string.Empty;
-                int length = SendMessage(hToolbar.ToInt32(), TB.GETBUTTONTEXTW, tbButton.idCommand, ipRemoteBuffer.ToInt32());
+                int length = (int)SendMessage(hToolbar, TB.GETBUTTONTEXTW, new IntPtr(tbButton.idCommand), ipRemoteBuffer).ToInt64();
                 if (length > 0 && (length + 1) * 2 <= BUFFER_SIZE
                     && ReadProcessMemory(hProcess, ipRemoteBuffer, ipLocalBuffer, new UIntPtr((uint)((length + 1) * 2)), IntPtr.Zero))
                 {
@@ -254,8 +254,8 @@ namespace UnsafeAssembly
 
     /// <summary>
     /// The field order must stay as it is, because bytes read from the other process are mapped
-    /// onto this sequential layout. The size of iString follows the bitness of the process, so the
-    /// struct size is not fixed.
+    /// onto this sequential layout. The size of dwData and iString follows the bitness of the
+    /// process, and so does the padding after the reserved bytes, so the struct size is not fixed.
     /// </summary>
     public struct TBBUTTON
     {
@@ -265,7 +265,7 @@ namespace UnsafeAssembly
         public byte fsStyle;
         public byte bReserved1;
         public byte bReserved2;
-        public UInt32 dwData;
+        public IntPtr dwData;
         public IntPtr iString;
     } // EOS TBBUTTON
 } // EONS UnsafeAssembly
