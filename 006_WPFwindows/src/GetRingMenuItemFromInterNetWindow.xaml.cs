@@ -1,3 +1,5 @@
+using System;
+using System.ServiceModel;
 using System.Windows;
 using System.Windows.Controls;
 using WPFwindows._192_168_170_129;
@@ -24,8 +26,23 @@ namespace WPFwindows
            
             _192_168_170_129.Service1Client client = new _192_168_170_129.Service1Client();
             // GetData runs synchronously on the UI thread, so the window stays unresponsive until
-            // the reply arrives or the call fails.
-            MessageBox.Show(client.GetData(200));
+            // the reply arrives or the call fails. A failed call is shown, and its channel aborted.
+            try
+            {
+                string reply = client.GetData(200);
+                client.Close();
+                MessageBox.Show(reply);
+            }
+            catch (CommunicationException ex)
+            {
+                client.Abort();
+                MessageBox.Show(ex.Message);
+            }
+            catch (TimeoutException ex)
+            {
+                client.Abort();
+                MessageBox.Show(ex.Message);
+            }
 
         }
     }
