@@ -1,3 +1,5 @@
+using System;
+using System.Runtime.InteropServices;
 using ProjectRingMenu;
 using ProjectRingMenu.Localize;
 using Xunit;
@@ -42,6 +44,36 @@ namespace RingMenu.Tests
             Assert.Equal(WheelDirection.Backward, backward.Direction);
             Assert.Equal(120, backward.WheelDelta);
             Assert.False(backward.IsOneWheel);
+        }
+
+        /// <summary>
+        /// The native mouse hook record as this process lays it out: the pointer-sized extra
+        /// info is aligned after the time, at 24 in a 64-bit process.
+        /// </summary>
+        [Fact]
+        public void MouseRecordIsReadWithItsPointerSizedExtraInfo()
+        {
+            IntPtr record = Marshal.AllocHGlobal(32);
+            try
+            {
+                Marshal.WriteInt32(record, 0, 640);
+                Marshal.WriteInt32(record, 4, 480);
+                Marshal.WriteInt32(record, 8, 120 << 16);
+                Marshal.WriteInt32(record, 12, 1);
+                Marshal.WriteInt32(record, 16, 5000);
+                Marshal.WriteInt32(record, 20, 0);
+                Marshal.WriteIntPtr(record, IntPtr.Size == 8 ? 24 : 20, new IntPtr(0x1234));
+                MouseState state = (MouseState)Marshal.PtrToStructure(record, typeof(MouseState));
+                Assert.Equal(new System.Drawing.Point(640, 480), state.Point);
+                Assert.Equal(WheelDirection.Forward, state.WheelData.Direction);
+                Assert.True(state.Flag.IsInjected);
+                Assert.Equal(5000, state.Time);
+                Assert.Equal(new IntPtr(0x1234), state.ExtraInfo);
+            }
+            finally
+            {
+                Marshal.FreeHGlobal(record);
+            }
         }
 
         [Fact]

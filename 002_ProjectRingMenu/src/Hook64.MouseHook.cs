@@ -5,26 +5,21 @@ using System.Drawing;
 namespace ProjectRingMenu
 {
     /// <summary>
-    /// Offsets mirror the native mouse hook record and must stay in step with it.
+    /// Sequential layout mirrors the native mouse hook record, whose pointer-sized ExtraInfo
+    /// follows the bitness of the process, so field order and sizes must not change.
     /// </summary>
-    [StructLayout(LayoutKind.Explicit)]
+    [StructLayout(LayoutKind.Sequential)]
     struct MouseState
     {
-        [FieldOffset(0)]
         public Point Point;
         /// <summary>
-        /// WheelData and XButtonData overlay the same four bytes. Which one is meaningful depends
+        /// WheelData and XButtonData read the same four bytes. Which one is meaningful depends
         /// on the message.
         /// </summary>
-        [FieldOffset(8)]
         public WheelData WheelData;
-        [FieldOffset(8)]
-        public XButtonData XButtonData;
-        [FieldOffset(12)]
+        public XButtonData XButtonData { get { return new XButtonData { State = WheelData.State }; } }
         public MouseStateFlag Flag;
-        [FieldOffset(16)]
         public int Time;
-        [FieldOffset(20)]
         public IntPtr ExtraInfo;
     }
 

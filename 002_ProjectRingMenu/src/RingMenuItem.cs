@@ -297,7 +297,12 @@ namespace ProjectRingMenu {
         public RingMenuItemCollection Items {
             get { return items; }
             set {
+                // An assigned collection is owned by this item like the one the constructor makes,
+                // so items added to it later get this item as their ParentMenuItem.
+                items.AddedItem -= new AddeddRingMenuEventHandler(this.items_AddedItem);
                 items = value;
+                items.parentItem = this;
+                items.AddedItem += new AddeddRingMenuEventHandler(this.items_AddedItem);
             }
         }
         #endregion

@@ -34,7 +34,7 @@ namespace ProjectRingMenu
             this.parentItem = item;
         }
 
-        private RingMenuItem parentItem;
+        internal RingMenuItem parentItem;
         public RingMenuItem ParentItem
         {
             get { return parentItem; }

@@ -188,11 +188,10 @@ namespace ProjectRingMenu
                 this.ActiveBackGroundColor = Color.FromArgb(int.Parse(xd.SelectSingleNode("setting/ActiveBackGroundColor").InnerText));
                 this.BackgroundColor = Color.FromArgb(int.Parse(xd.SelectSingleNode("setting/BackgroundColor").InnerText));
                 this.FontColor = Color.FromArgb(int.Parse(xd.SelectSingleNode("setting/FontColor").InnerText));
-                // double.Parse follows the current culture, so the decimal separator in the file
-                // must match it.
-                this.Opacity = double.Parse(xd.SelectSingleNode("setting/Opacity").InnerText);
-                this.RotatingRate = double.Parse(xd.SelectSingleNode("setting/RotatingRate").InnerText);
-                this.ShowingRate = double.Parse(xd.SelectSingleNode("setting/ShowingRate").InnerText);
+                // Decimals are read with the invariant culture's dot, whatever the system's culture.
+                this.Opacity = double.Parse(xd.SelectSingleNode("setting/Opacity").InnerText, System.Globalization.CultureInfo.InvariantCulture);
+                this.RotatingRate = double.Parse(xd.SelectSingleNode("setting/RotatingRate").InnerText, System.Globalization.CultureInfo.InvariantCulture);
+                this.ShowingRate = double.Parse(xd.SelectSingleNode("setting/ShowingRate").InnerText, System.Globalization.CultureInfo.InvariantCulture);
                 // Only the exact, case-sensitive text "True" gives true, which is what
                 // bool.ToString writes. Anything else, including "true", gives false.
                 this.ShowUnknownMenu = xd.SelectSingleNode("setting/ShowUnknown").InnerText.Equals("True");
@@ -235,16 +234,18 @@ namespace ProjectRingMenu
                     // Paths inside the skin file are relative to the skin file's folder, e.g. skin
                     // path "skins\blue\skin.xml" gives prefix "skins\blue/".
                     string p = System.IO.Path.GetDirectoryName(xd.SelectSingleNode("setting/skin").Attributes["path"].Value) + "/";
-                    // The skin's own setting file is read with the same rules, skin included, and
-                    // overwrites every value just read from this file.
-                    loadSettingFromXML(p + xdSkin.SelectSingleNode("skin/setting").InnerText);
+                    // The skin's own setting file is read with the same rules, but its skin node is
+                    // not followed again, and overwrites every value just read from this file.
+                    loadSettingFromXML(p + xdSkin.SelectSingleNode("skin/setting").InnerText, false);
                     if (!xdSkin.SelectSingleNode("skin/style").InnerText.Equals(""))
                     {
-                        System.Xml.XmlTextReader reader = new System.Xml.XmlTextReader(p + xdSkin.SelectSingleNode("skin/style").InnerText);
-                        reader.XmlResolver = null;
-                        // This runs after the nested load, so a style named by this skin replaces
-                        // any style the nested load assigned.
-                        this.Style = (System.Windows.Style)System.Windows.Markup.XamlReader.Load(reader);
+                        using (System.Xml.XmlTextReader reader = new System.Xml.XmlTextReader(p + xdSkin.SelectSingleNode("skin/style").InnerText))
+                        {
+                            reader.XmlResolver = null;
+                            // This runs after the nested load, so a style named by this skin replaces
+                            // any style the nested load assigned.
+                            this.Style = (System.Windows.Style)System.Windows.Markup.XamlReader.Load(reader);
+                        }
                     }
                 }
             }

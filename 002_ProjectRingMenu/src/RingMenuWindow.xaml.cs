@@ -178,7 +178,7 @@ namespace ProjectRingMenu
                 {
                     button.EnableCanvas.MinHeight = button.MinHeight;
                 }
-                button.BaseCanvas.MinHeight += button.MinHeight;
+                button.BaseCanvas.MinHeight += gap;
             }
         }
 
@@ -1024,7 +1024,7 @@ namespace ProjectRingMenu
             }
             // PreviewRingMenu fires before either running the action or opening a submenu.
             this.ringMenuBase.invokeHandlerPreviewRingMenu(new EventArgs());
-            RingMenuItem buttonValBuffer = this.currentRingMenuItemCollection[j];
+            RingMenuItem buttonValBuffer = button.BaseItem;
             // Items with an action handler close the menu first. The checkbox state is toggled
             // before the handler runs, so the handler sees the new state.
             if (button.BaseItem.GetEventDelegates("ButtonAction") != null)
@@ -1215,9 +1215,8 @@ namespace ProjectRingMenu
         private void syncRingMenuList(XmlDocument xmlDocument)
         {
             this.ringMenuBase.Items.Clear();
-            // The settings node is taken as the node after the first one, which assumes the XML
-            // declaration comes first. A file without it would read the wrong node.
-            XmlNode rootNode = xmlDocument.FirstChild.NextSibling;
+            // The settings node is the document's root element, with or without an XML declaration.
+            XmlNode rootNode = xmlDocument.DocumentElement;
             this.setRingMenuSettingFromXML(rootNode);
             this.resurgenceRingMenuList(rootNode, this.ringMenuBase.Items);
         }
@@ -1263,9 +1262,8 @@ namespace ProjectRingMenu
             {
                 try
                 {
-                    // double.Parse uses the current culture, so a decimal written with a point can
-                    // fail under a comma culture and be ignored.
-                    this.ringMenuBase.RotatingRate = double.Parse(rootNode.Attributes["RotatingRate"].Value);
+                    // Decimals are read with the invariant culture's point, whatever the system's culture.
+                    this.ringMenuBase.RotatingRate = double.Parse(rootNode.Attributes["RotatingRate"].Value, System.Globalization.CultureInfo.InvariantCulture);
                 }
                 catch
                 {
@@ -1275,7 +1273,7 @@ namespace ProjectRingMenu
             {
                 try
                 {
-                    this.ringMenuBase.ShowingRate = double.Parse(rootNode.Attributes["ShowingRate"].Value);
+                    this.ringMenuBase.ShowingRate = double.Parse(rootNode.Attributes["ShowingRate"].Value, System.Globalization.CultureInfo.InvariantCulture);
                 }
                 catch { }
 
@@ -1290,6 +1288,11 @@ namespace ProjectRingMenu
         {
             foreach (XmlNode childNode in ((XmlNode)parentNode).ChildNodes)
             {
+                // Comments and other non-element nodes carry no item.
+                if (childNode.NodeType != XmlNodeType.Element)
+                {
+                    continue;
+                }
                 RingMenuItem item = new RingMenuItem();
                 // Two attribute names are accepted for icon, method and enabled state. The first
                 // name wins when both are present.
@@ -1892,9 +1895,9 @@ namespace ProjectRingMenu
             // The item that just finished flying in is placed for real. The next one is then
             // started from the top.
             this.createRingMenu(this.showingItem);
-            // The count includes hidden items. getNextShowingItem skips hidden ones, so a hidden
-            // item at the end can run past the collection.
-            if (this.RingMenuItemCollection.Count > this.showingItemCount + 1)
+            // getNextShowingItem skips hidden items, so the next one is started only while a
+            // visible item is left.
+            if (this.RingMenuItemCollection.Skip(this.showingItemCount + 1).Any(item => item.Visible))
             {
                 this.showingItem = this.getNextShowingItem();
                 this.showingCanvas.Children.Clear();
@@ -2185,15 +2188,20 @@ namespace ProjectRingMenu
             double h = this.sizeSet.IconWidth / 2;
             System.Windows.Size iconSize = new System.Windows.Size(w, h);
             BitmapSource bitmap;
+            // The GDI bitmap is only a copy source, deleted once the BitmapSource holds its pixels.
+            IntPtr hBitmap;
 
             if (item.CheckState == CheckState.Indeterminate)
             {
-                bitmap = Imaging.CreateBitmapSourceFromHBitmap(Properties.Resources.Indeterminate2.GetHbitmap(), IntPtr.Zero, Int32Rect.Empty, System.Windows.Media.Imaging.BitmapSizeOptions.FromEmptyOptions());
+                hBitmap = Properties.Resources.Indeterminate2.GetHbitmap();
+                bitmap = Imaging.CreateBitmapSourceFromHBitmap(hBitmap, IntPtr.Zero, Int32Rect.Empty, System.Windows.Media.Imaging.BitmapSizeOptions.FromEmptyOptions());
             }
             else
             {
-                bitmap = Imaging.CreateBitmapSourceFromHBitmap(Properties.Resources.Check2.GetHbitmap(), IntPtr.Zero, Int32Rect.Empty, System.Windows.Media.Imaging.BitmapSizeOptions.FromEmptyOptions());
+                hBitmap = Properties.Resources.Check2.GetHbitmap();
+                bitmap = Imaging.CreateBitmapSourceFromHBitmap(hBitmap, IntPtr.Zero, Int32Rect.Empty, System.Windows.Media.Imaging.BitmapSizeOptions.FromEmptyOptions());
             }
+            Win32Helper.DeleteObject(hBitmap);
 
             Image imageResult = new Image();
 
@@ -2584,7 +2592,7 @@ namespace ProjectRingMenu
                     }
                 }
                 // リソースから画像を取得する
-                if ((item.LoadingType & IconLodingType.ImageFromResources) != IconLodingType.ImageFromResources || (item.LoadingType & IconLodingType.XamlFromResouces) != IconLodingType.XamlFromResouces)
+                if ((item.LoadingType & IconLodingType.ImageFromResources) == IconLodingType.ImageFromResources || (item.LoadingType & IconLodingType.XamlFromResouces) == IconLodingType.XamlFromResouces)
                 {
                     {
                         try
@@ -2615,9 +2623,12 @@ namespace ProjectRingMenu
             Viewbox viewBox = new Viewbox();
             viewBox.Stretch = System.Windows.Media.Stretch.Fill;
             resultIconCanvas.Children.Add(viewBox);
-            XmlTextReader reader = new XmlTextReader(filePath);
-            reader.DtdProcessing = DtdProcessing.Prohibit;
-            Canvas canvas = (Canvas)XamlReader.Load(reader);
+            Canvas canvas;
+            using (XmlTextReader reader = new XmlTextReader(filePath))
+            {
+                reader.DtdProcessing = DtdProcessing.Prohibit;
+                canvas = (Canvas)XamlReader.Load(reader);
+            }
             canvas.IsHitTestVisible = false;
             canvas.VerticalAlignment = VerticalAlignment.Stretch;
             StackPanel panel = new StackPanel();
@@ -2668,7 +2679,9 @@ namespace ProjectRingMenu
         {
             //Bitmapファイルから画像を取り出すようにする
             BitmapImage inputImage = new BitmapImage();
+            inputImage.BeginInit();
             inputImage.StreamSource = stream;
+            inputImage.EndInit();
             FormatConvertedBitmap newImage = new FormatConvertedBitmap();
             newImage.BeginInit();
             newImage.Source = inputImage;
@@ -2777,7 +2790,7 @@ namespace ProjectRingMenu
             {
                 // Animated showing places item 0 directly, and the rest fly in one by one from
                 // showingStoryBoad_Completed.
-                if (items[1] != null)
+                if (items.Skip(1).Any(item => item.Visible))
                 {
                     this.showingItem = this.getNextShowingItem();
                     this.showingCanvas.Children.Clear();

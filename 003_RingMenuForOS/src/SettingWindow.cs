@@ -48,7 +48,7 @@ namespace RingMenuForOS
 
         /// <summary>
         /// Writes each setting under the node name and in the format loadSettingFromXML reads:
-        /// colours as signed ARGB integers, "True"/"False", and the enum names.
+        /// colours as signed ARGB integers, decimals with a dot, "True"/"False", and the enum names.
         /// </summary>
         private void saveButton_Click(object sender, EventArgs e)
         {
@@ -56,9 +56,9 @@ namespace RingMenuForOS
             setNodeText("ActiveBackGroundColor", setting.ActiveBackGroundColor.ToArgb().ToString());
             setNodeText("BackgroundColor", setting.BackgroundColor.ToArgb().ToString());
             setNodeText("FontColor", setting.FontColor.ToArgb().ToString());
-            setNodeText("Opacity", setting.Opacity.ToString());
-            setNodeText("RotatingRate", setting.RotatingRate.ToString());
-            setNodeText("ShowingRate", setting.ShowingRate.ToString());
+            setNodeText("Opacity", setting.Opacity.ToString(System.Globalization.CultureInfo.InvariantCulture));
+            setNodeText("RotatingRate", setting.RotatingRate.ToString(System.Globalization.CultureInfo.InvariantCulture));
+            setNodeText("ShowingRate", setting.ShowingRate.ToString(System.Globalization.CultureInfo.InvariantCulture));
             setNodeText("ShowUnknown", setting.ShowUnknownMenu.ToString());
             setNodeText("HasRotatingAnimation", setting.HasRotatingAnimation.ToString());
             setNodeText("HasAutoLocation", setting.HasAutoLocation.ToString());
