@@ -85,15 +85,18 @@ namespace RingMenu.Tests
             {
                 command.SetValue("", "\"C:\\Apps\\viewer.exe\" \"%1\"");
             }
+            Registry.ClassesRoot.CreateSubKey("Applications\\no-command-" + name + "\\shell\\open").Close();
             try
             {
                 ShellCommandBase shellCommand = new ShellCommandBase();
                 Assert.Equal("C:\\Apps\\viewer.exe", shellCommand.getProgramPath(name, false));
                 Assert.Equal("", shellCommand.getProgramPath("missing-" + name, false));
+                Assert.Equal("", shellCommand.getProgramPath("no-command-" + name, false));
             }
             finally
             {
                 Registry.ClassesRoot.DeleteSubKeyTree("Applications\\" + name);
+                Registry.ClassesRoot.DeleteSubKeyTree("Applications\\no-command-" + name);
             }
         }
 

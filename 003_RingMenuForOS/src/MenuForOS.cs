@@ -143,7 +143,7 @@ namespace RingMenuForOS
     public interface IShellView
     {
         [PreserveSig]
-        int GetWindow([Out] Int32 pwhnd);
+        int GetWindow(out IntPtr phwnd);
 
         [PreserveSig]
         int ContextSensitiveHelp(char fEnterMode);

@@ -190,6 +190,7 @@ namespace RingMenuForOS
                 isExistMenu = checkHasTargetMenu(cmd, menu);
             }
             
+            Win32Helper.DestroyMenu(menu);
             if (contextMenu != null)
             {
                 Marshal.ReleaseComObject(contextMenu);
@@ -201,8 +202,8 @@ namespace RingMenuForOS
                 iContextMenusPtr = IntPtr.Zero;
             }
 
-            // Released in the reverse order of use: the menu objects first, then the parent
-            // folder, the desktop pointer, the parent's item id and the wrapped folders.
+            // Released in the reverse order of use: the menu and its objects first, then the parent
+            // folder, the desktop pointer, the item ids and the wrapped folders.
             Marshal.Release(iShellfolderPtr);
             iShellfolderPtr = IntPtr.Zero;
             if (pDeskTopFolder != IntPtr.Zero)
@@ -210,10 +211,15 @@ namespace RingMenuForOS
                 Marshal.Release(pDeskTopFolder);
                 pDeskTopFolder = IntPtr.Zero;
             }
+            // Item id lists are shell task memory, not COM objects, so they are freed.
             if (folder != IntPtr.Zero)
             {
-                Marshal.Release(folder);
+                Marshal.FreeCoTaskMem(folder);
                 folder = IntPtr.Zero;
+            }
+            foreach (IntPtr item in items)
+            {
+                Marshal.FreeCoTaskMem(item);
             }
             if (iShellFolder != null)
             {
@@ -329,6 +335,7 @@ namespace RingMenuForOS
                 addMenuString(menuList, menu);
             }
 
+            Win32Helper.DestroyMenu(menu);
             if (contextMenu != null)
             {
                 Marshal.ReleaseComObject(contextMenu);
@@ -347,10 +354,15 @@ namespace RingMenuForOS
                 Marshal.Release(pDeskTopFolder);
                 pDeskTopFolder = IntPtr.Zero;
             }
+            // Item id lists are shell task memory, not COM objects, so they are freed.
             if (folder != IntPtr.Zero)
             {
-                Marshal.Release(folder);
+                Marshal.FreeCoTaskMem(folder);
                 folder = IntPtr.Zero;
+            }
+            foreach (IntPtr item in items)
+            {
+                Marshal.FreeCoTaskMem(item);
             }
             if (iShellFolder != null)
             {
@@ -465,11 +477,12 @@ namespace RingMenuForOS
             {
                 contextMenu.QueryContextMenu(new IntPtr(menu), 0, 1, 30000, ShellAPI.CMF.CMF_EXPLORE | ShellAPI.CMF.CMF_CANRENAME | ((Control.ModifierKeys & Keys.Shift) != 0 ? ShellAPI.CMF.CMF_EXTENDEDVERBS : 0));
                 // Only top-level positions are used here; submenu entries cannot be reached
-                // through this parameter.
+                // through this parameter. GetCommandString takes the offset from the first id, 1.
                 int idcmd = Win32Helper.GetMenuItemID(menu, position);
-                itemCommand = IContextMenuHelper.GetCommandString(contextMenu, (uint)idcmd, true);
+                itemCommand = IContextMenuHelper.GetCommandString(contextMenu, (uint)(idcmd - 1), true);
             }
 
+            Win32Helper.DestroyMenu(menu);
             if (contextMenu != null)
             {
                 Marshal.ReleaseComObject(contextMenu);
@@ -488,10 +501,15 @@ namespace RingMenuForOS
                 Marshal.Release(pDeskTopFolder);
                 pDeskTopFolder = IntPtr.Zero;
             }
+            // Item id lists are shell task memory, not COM objects, so they are freed.
             if (folder != IntPtr.Zero)
             {
-                Marshal.Release(folder);
+                Marshal.FreeCoTaskMem(folder);
                 folder = IntPtr.Zero;
+            }
+            foreach (IntPtr item in items)
+            {
+                Marshal.FreeCoTaskMem(item);
             }
             if (iShellFolder != null)
             {

@@ -30,12 +30,15 @@ namespace RingMenuForOS
         internal RingMenu openAsMenu;
 
         /// <summary>
-        /// Routes preview and showing events of the three sub-menus to the manager, so they behave
-        /// like the root ring menu.
+        /// Creates the three sub-menus and routes their preview and showing events to the manager,
+        /// so they behave like the root ring menu. Each is set up on its first showing.
         /// </summary>
         public ShellCommandBase(RingMenuManager _ringMenuManager)
         {
             ringMenuManager = _ringMenuManager;
+            sendMenu = new RingMenu();
+            newMenu = new RingMenu();
+            openAsMenu = new RingMenu();
 
             sendMenu.PreviewButtonAction += new RingMenu.PreviewButtonActionEventHandler(ringMenuManager.ringMenu_PreviewButtonAction);
             newMenu.PreviewButtonAction += new RingMenu.PreviewButtonActionEventHandler(ringMenuManager.ringMenu_PreviewButtonAction);
@@ -354,11 +357,13 @@ namespace RingMenuForOS
             }
             catch (Exception ex)
             {
+                System.Windows.Forms.MessageBox.Show(ex.Message);
             }
             finally
             {
                 // Every interface obtained above is released here, whatever the outcome, so the
                 // shell objects are freed even when a call throws.
+                Win32Helper.DestroyMenu(hMenu);
                 if (icm != null)
                 {
                     Marshal.ReleaseComObject(icm);
@@ -582,6 +587,15 @@ namespace RingMenuForOS
                     catch
                     {
                     }
+                    // The wrappers hold their own references, so the raw pointers are released.
+                    if (pContextMenu2 != IntPtr.Zero)
+                    {
+                        Marshal.Release(pContextMenu2);
+                    }
+                    if (pContextMenu3 != IntPtr.Zero)
+                    {
+                        Marshal.Release(pContextMenu3);
+                    }
                     if (isUsingGetCommandStringWithIContetMenu)
                     {
                         originalMenuId = getOriginalMenuId2(cmd, icm);
@@ -603,6 +617,7 @@ namespace RingMenuForOS
                 }
                 catch (Exception ex)
                 {
+                    System.Windows.Forms.MessageBox.Show(ex.Message);
                 }
                 finally
                 {
@@ -625,11 +640,17 @@ namespace RingMenuForOS
                         Marshal.Release(pidl);
                         pidl = IntPtr.Zero;
                     }
+                    // Item id lists are shell task memory, not COM objects, so they are freed.
                     if (parentPidl != IntPtr.Zero)
                     {
-                        Marshal.Release(parentPidl);
+                        Marshal.FreeCoTaskMem(parentPidl);
                         parentPidl = IntPtr.Zero;
                     }
+                    foreach (IntPtr childPidl in childPidlArray)
+                    {
+                        Marshal.FreeCoTaskMem(childPidl);
+                    }
+                    Win32Helper.DestroyMenu(hMenu);
                     if (parentShellFolder != null)
                     {
                         Marshal.ReleaseComObject(parentShellFolder);
@@ -667,6 +688,11 @@ namespace RingMenuForOS
 
             //親ディレクトリのパスを所得
             parentFolderPath = Path.GetDirectoryName(path);
+            // A drive root has no directory name; its parent is this shell namespace item.
+            if (parentFolderPath == null)
+            {
+                parentFolderPath = "::{20D04FE0-3AEA-1069-A2D8-08002B30309D}";
+            }
 
             //親ディレクトリのIDLを所得。
             uint length = (uint)parentFolderPath.Length;
@@ -744,11 +770,17 @@ namespace RingMenuForOS
                         Marshal.Release(pidl);
                         pidl = IntPtr.Zero;
                     }
+                    // Item id lists are shell task memory, not COM objects, so they are freed.
                     if (parentPidl != IntPtr.Zero)
                     {
-                        Marshal.Release(parentPidl);
+                        Marshal.FreeCoTaskMem(parentPidl);
                         parentPidl = IntPtr.Zero;
                     }
+                    foreach (IntPtr childPidl in childPidlArray)
+                    {
+                        Marshal.FreeCoTaskMem(childPidl);
+                    }
+                    Win32Helper.DestroyMenu(hMenu);
                     if (parentShellFolder != null)
                     {
                         Marshal.ReleaseComObject(parentShellFolder);
@@ -799,14 +831,13 @@ namespace RingMenuForOS
         }
 
         /// <summary>
-        /// Tries offsets 1 to 299 and compares each canonical verb to cmd. It returns offset + 1 so
+        /// Tries offsets 0 to 299 and compares each canonical verb to cmd. It returns offset + 1 so
         /// that callers can subtract 1 exactly as for menu ids. Example: a match at offset 7
-        /// returns 8, which is then invoked as 7. It returns 0 on no match, so offset 0 is never
-        /// matched.
+        /// returns 8, which is then invoked as 7. It returns 0 on no match.
         /// </summary>
         private int getOriginalMenuId2(String cmd, IContextMenu icontextMenu)
         {
-            for (uint i = 1; i < 300; i++)
+            for (uint i = 0; i < 300; i++)
             {
                 String commandString = IContextMenuHelper.GetCommandString(icontextMenu, i, true);
                 if (commandString == cmd)
@@ -833,6 +864,8 @@ namespace RingMenuForOS
             };
 
             iContextMenu.InvokeCommand(ref pici);
+            Marshal.FreeHGlobal(pici.lpVerb);
+            Marshal.FreeHGlobal(pici.lpVerbW);
         }
         /// <summary>
         /// Invokes by offset: a number below 0x10000 in lpVerb is read as an offset, not a string
@@ -858,11 +891,10 @@ namespace RingMenuForOS
         //「プログラムから開く」ショートカットメニュー
         public void ShowOpenAsMenu(Object sender, RoutedEventArgs e)
         {
-            // The Open With ring menu is created once and then reused. Only its items and location
+            // The Open With ring menu is set up once and then reused. Only its items and location
             // are refreshed on each show.
-            if (openAsMenu == null)
+            if (openAsMenu.RootMenu == null)
             {
-                openAsMenu = new RingMenu();
                 openAsMenu.RootMenu = ringMenuManager.ringMenu;
                 openAsMenu.SourceObject = this;
                 openAsMenu.RootName = ringMenuManager.ResourceManager.GetString("MenuStringOpenWith");
@@ -913,9 +945,14 @@ namespace RingMenuForOS
             }
             foreach (string key in keys)
             {
-                if (getShellNewKey(regKey.OpenSubKey(key)) != null)
+                // Each subkey is searched once and closed; a found ShellNew key stays open.
+                using (RegistryKey subKey = regKey.OpenSubKey(key))
                 {
-                    return getShellNewKey(regKey.OpenSubKey(key));
+                    RegistryKey shellNewKey = getShellNewKey(subKey);
+                    if (shellNewKey != null)
+                    {
+                        return shellNewKey;
+                    }
                 }
             }
             return null;
@@ -1149,14 +1186,16 @@ namespace RingMenuForOS
                     String IconFilePath = folderPath_InstallFile + fileName + ".bmp";
                     if (!File.Exists(IconFilePath))
                     {
-                        Icon icon = Icon.ExtractAssociatedIcon(targetPath);
-                        Bitmap bm = icon.ToBitmap();
-                        try
+                        using (Icon icon = Icon.ExtractAssociatedIcon(targetPath))
+                        using (Bitmap bm = icon.ToBitmap())
                         {
-                            bm.Save(IconFilePath);
-                        }
-                        catch
-                        {
+                            try
+                            {
+                                bm.Save(IconFilePath);
+                            }
+                            catch
+                            {
+                            }
                         }
                     }
 
@@ -1307,7 +1346,8 @@ namespace RingMenuForOS
                 String[] Verbs = shellKey.GetSubKeyNames();
                 RegistryKey VerbKey = shellKey.OpenSubKey(Verbs[0]);
                 RegistryKey CommandKey = VerbKey.OpenSubKey("command");
-                String commandKeyValue = (String)CommandKey.GetValue("");
+                // A verb without a command key or value gives "", as a missing key does.
+                String commandKeyValue = CommandKey == null ? "" : (String)CommandKey.GetValue("", "");
 
                 int x;
                 if (commandKeyValue.StartsWith("\""))

@@ -23,6 +23,7 @@ namespace RingMenuForOS
         private string checkClassName; // check whether it is backgroud or right click an item
 
         public ShellCommandForVista(RingMenuManager _ringMenuManager)
+            : base(_ringMenuManager)
         { ringMenuManager = _ringMenuManager; }
 
         public ShellCommandForVista()
@@ -33,9 +34,8 @@ namespace RingMenuForOS
         {
             // The submenu is built only on first use and then cached. Later openings reuse the
             // same items, so registry changes made after that do not show up.
-            if (newMenu == null)
+            if (newMenu.RootMenu == null)
             {
-                newMenu = new RingMenu();
                 newMenu.SourceObject = this;
                 newMenu.RootName = ringMenuManager.ResourceManager.GetString("MenuStringNew");
                 newMenu.RootMenu = ringMenuManager.ringMenu;
@@ -58,9 +58,8 @@ namespace RingMenuForOS
         #region send to
         public void ShowSendMenu(Object sender, System.Windows.RoutedEventArgs e)
         {
-            if (sendMenu == null)
+            if (sendMenu.RootMenu == null)
             {
-                sendMenu = new RingMenu();
                 sendMenu.RootMenu = ringMenuManager.ringMenu;
                 sendMenu.SourceObject = this;
                 sendMenu.RootName = ringMenuManager.ResourceManager.GetString("MenuStringSendTo");
@@ -142,7 +141,7 @@ namespace RingMenuForOS
                 string[] openWithListNames = openWithListRegkey.GetSubKeyNames();
                 foreach (string name in openWithListNames)
                 {
-                    if (Registry.ClassesRoot.OpenSubKey("Applications\\" + name + "\\shell\\open\\command") != null)
+                    if (hasClassesRootKey("Applications\\" + name + "\\shell\\open\\command"))
                     {
                         RingMenuItem menuItem = new RingMenuItem();
                         menuItem.Label = getProgramName(getProgramPath(name, false));
@@ -166,7 +165,7 @@ namespace RingMenuForOS
                     // flag set to true and invoked by ID, unlike the Applications entries above.
                     if (!programPathList.Contains(getProgramPath(name, true)))
                     {
-                        if (Registry.ClassesRoot.OpenSubKey(name + "\\shell\\open\\command") != null)
+                        if (hasClassesRootKey(name + "\\shell\\open\\command"))
                         {
                             RingMenuItem menuItem = new RingMenuItem();
                             menuItem.Label = getProgramName(getProgramPath(name, true));
@@ -195,7 +194,7 @@ namespace RingMenuForOS
                         {
                             // Here only the shell key is required, while the per-extension list
                             // above requires shell\open\command.
-                            if (Registry.ClassesRoot.OpenSubKey("Applications\\" + name + "\\shell") != null)
+                            if (hasClassesRootKey("Applications\\" + name + "\\shell"))
                             {
                                 RingMenuItem menuItem = new RingMenuItem();
                                 menuItem.Label = getProgramName(getProgramPath(name, false));
@@ -218,7 +217,7 @@ namespace RingMenuForOS
                 {
                     if (!programPathList.Contains(getProgramPath(name, true)))
                     {
-                        if (Registry.ClassesRoot.OpenSubKey(name + "\\shell") != null)
+                        if (hasClassesRootKey(name + "\\shell"))
                         {
                             RingMenuItem menuItem = new RingMenuItem();
                             menuItem.Label = getProgramName(getProgramPath(name, true));
@@ -241,6 +240,27 @@ namespace RingMenuForOS
             { 
                 FileExtOpenWithListRegkey.Close(); 
             }
+
+            if (openWithProgidsRegkey != null)
+            {
+                openWithProgidsRegkey.Close();
+            }
+
+            if (FileExtOpenWithProgidsRegkey != null)
+            {
+                FileExtOpenWithProgidsRegkey.Close();
+            }
+        }
+
+        /// <summary>
+        /// Whether the key exists under ClassesRoot; the key opened to tell is closed again.
+        /// </summary>
+        private static bool hasClassesRootKey(string name)
+        {
+            using (RegistryKey key = Registry.ClassesRoot.OpenSubKey(name))
+            {
+                return key != null;
+            }
         }
 
         private string getProgramClassName(string programName)
@@ -257,6 +277,7 @@ namespace RingMenuForOS
                     className.Close();
                     return name;
                 }
+                className.Close();
             }
             return programName;
         }
@@ -294,14 +315,25 @@ namespace RingMenuForOS
                                 RegistryKey typeKey = Registry.ClassesRoot.OpenSubKey(item);
                                 // Two-step lookup: the extension key's default value names a
                                 // ProgID, and that ProgID's default value is the display label.
-                                string typeKeyValue = typeKey.GetValue("").ToString();
-                                RegistryKey typename = Registry.ClassesRoot.OpenSubKey(typeKeyValue);
-                                string typeNameForShow = typename.GetValue("").ToString();
-                                typename.Close();
-                                typeKey.Close();
+                                // A class missing a key or a value at either step is skipped.
+                                object typeKeyValue = typeKey == null ? null : typeKey.GetValue("");
+                                RegistryKey typename = typeKeyValue == null ? null : Registry.ClassesRoot.OpenSubKey(typeKeyValue.ToString());
+                                object typeNameForShow = typename == null ? null : typename.GetValue("");
+                                if (typename != null)
+                                {
+                                    typename.Close();
+                                }
+                                if (typeKey != null)
+                                {
+                                    typeKey.Close();
+                                }
+                                if (typeNameForShow == null)
+                                {
+                                    continue;
+                                }
 
                                 RingMenuItem newMenuItem = new RingMenuItem();
-                                newMenuItem.Label = typeNameForShow;
+                                newMenuItem.Label = typeNameForShow.ToString();
                                 newMenuItem.MethodName = "CreateNew";
                                 newMenuItem.Value = item;
                                 newMenuItem.IconPath = getIconPath(item);
@@ -327,10 +359,12 @@ namespace RingMenuForOS
             {
                  // An empty file with the type as its extension is created so the shell can return
                  // the icon associated with that extension.
-                 File.Create(currentIconFolder + "icon" + fileType);
-                 System.Drawing.Icon iconForMenu = System.Drawing.Icon.ExtractAssociatedIcon(currentIconFolder + "icon" + fileType);
-                 System.Drawing.Bitmap tempBitmap = iconForMenu.ToBitmap();
-                 tempBitmap.Save(iconPath);
+                 File.Create(currentIconFolder + "icon" + fileType).Dispose();
+                 using (System.Drawing.Icon iconForMenu = System.Drawing.Icon.ExtractAssociatedIcon(currentIconFolder + "icon" + fileType))
+                 using (System.Drawing.Bitmap tempBitmap = iconForMenu.ToBitmap())
+                 {
+                     tempBitmap.Save(iconPath);
+                 }
             }
             return iconPath;
         }

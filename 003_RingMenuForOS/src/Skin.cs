@@ -84,9 +84,10 @@ namespace RingMenuForOS
             }
 
             if (StyleFilePath != "") {
-                XmlTextReader xtr = new XmlTextReader(SkinDirectoryPath + StyleFilePath);
-                xtr.XmlResolver = null;
-                Style = (Style)XamlReader.Load(xtr);
+                using (XmlTextReader xtr = new XmlTextReader(SkinDirectoryPath + StyleFilePath)) {
+                    xtr.XmlResolver = null;
+                    Style = (Style)XamlReader.Load(xtr);
+                }
             }
 
             if (isLoadContent) {
@@ -118,8 +119,9 @@ namespace RingMenuForOS
 
                 
                     tree.ShortcutKey = this.getShortcutKey(tree.Label);
-                    casheRingMenuItemDictionary.Add(parentNode.Attributes["name"].Value, tree);
-                    casheMenuLabe.Add(tree.Label, parentNode.Attributes["name"].Value);
+                    // A repeated name or label (an empty one included) takes the later item.
+                    casheRingMenuItemDictionary[parentNode.Attributes["name"].Value] = tree;
+                    casheMenuLabe[tree.Label] = parentNode.Attributes["name"].Value;
                 
             } else {
                 foreach (XmlNode childNode in parentNode.ChildNodes)
@@ -131,6 +133,8 @@ namespace RingMenuForOS
         {
             if (labelText.Contains("&")) {
                 int pos = labelText.IndexOf("&");
+                // A marker at the end of the label names no key.
+                if (pos == labelText.Length - 1) return Key.None;
                 char key = labelText[pos + 1];
                 KeyConverter conv = new KeyConverter();
                 string keyStr = key.ToString();

@@ -52,6 +52,9 @@ namespace RingMenuForOS
         public static extern int CreatePopupMenu();
 
         [DllImport("user32.dll")]
+        public static extern bool DestroyMenu(int hMenu);
+
+        [DllImport("user32.dll")]
         public static extern int GetMenuItemCount(int hMenu);
 
         [DllImport("user32.dll", CharSet = CharSet.Auto)]
