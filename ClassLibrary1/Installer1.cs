@@ -24,13 +24,13 @@ using System.Configuration.Install;
             string installDir = this.Context.Parameters["dir"];
 
 
-            if ((launchFlag == "1"))
+            if (launchFlag == "1")
 
 
             {
 
 
-                System.Diagnostics.Process.Start((installDir + "RingMenuForOS.exe"));
+                System.Diagnostics.Process.Start(installDir + "RingMenuForOS.exe");
 
 
             }
