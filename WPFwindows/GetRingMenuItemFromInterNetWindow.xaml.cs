@@ -24,7 +24,7 @@ namespace WPFwindows
         private void GetRingMenuItemFromInterNetWindow_Loaded(object sender, RoutedEventArgs e)
         {
            
-            _192_168_170_129.Service1Client client = new _192_168_170_129.Service1Client();
+            Service1Client client = new Service1Client();
             // GetData runs synchronously on the UI thread, so the window stays unresponsive until
             // the reply arrives or the call fails. A failed call is shown, and its channel aborted.
             try
