@@ -51,10 +51,10 @@ namespace ProjectRingMenu
         internal static void restoreRingMenuWindow()
         {
             // The description canvas setting is read first so the replacement window keeps it.
-            Visibility descriptionCanvasVis = ringMenu.descriptionCanvasVisiblity;
+            Visibility descriptionCanvasVis = ringMenu.descriptionCanvasVisibility;
             ringMenu = new RingMenuWindow();
             ringMenu.Opacity = 0;
-            ringMenu.descriptionCanvasVisiblity = descriptionCanvasVis;
+            ringMenu.descriptionCanvasVisibility = descriptionCanvasVis;
             // The window is shown once at zero opacity so it exists, then hidden; later calls only
             // switch Visibility.
             ringMenu.Show();

@@ -43,9 +43,9 @@ namespace ProjectRingMenu
         private double anglePerItem;//一つあたりの角度
         public RingMenuItemCollection RingMenuItemCollection { get; set; }
         private double showingTimePerItem;
-        private Storyboard storyBoad;//メインのメニュー用のストーリーボード
+        private Storyboard storyBoard;//メインのメニュー用のストーリーボード
         private MouseHook mouseHook = null;//マウスフック用フックオブジェクト
-        private KeyboardHook keyboradHook = null;//キーボードフック用のオブジェクト
+        private KeyboardHook keyboardHook = null;//キーボードフック用のオブジェクト
 
         private bool isAnimating = false;//アニメーション中はtrue
         private DescriptionCanvas descriptionCanvas;//説明文章が表示されるキャンバス
@@ -296,7 +296,7 @@ namespace ProjectRingMenu
             get { return this.ringMenuBase.RelatedSourceLocation; }
         }
 
-        internal Visibility descriptionCanvasVisiblity
+        internal Visibility descriptionCanvasVisibility
         {
             set { this.descriptionCanvas.Visibility = value; }
             get { return this.descriptionCanvas.Visibility; }
@@ -510,7 +510,7 @@ namespace ProjectRingMenu
         /// </summary>
         /// <param name="sender"></param>
         /// <param name="e"></param>
-        private void keyboradHook_KeyboardHooked(object sender, KeyboardHookedEventArgs e)
+        private void keyboardHook_KeyboardHooked(object sender, KeyboardHookedEventArgs e)
         {
             // Shift is read from the live modifier state rather than the hook data. Shift+arrow
             // jumps to the item at that screen side instead of rotating.
@@ -653,28 +653,28 @@ namespace ProjectRingMenu
                     this.previousKey = targetKey;
                 }
                 int count = 0;
-                List<RingMenuButton> keyColideList = new List<RingMenuButton>();
+                List<RingMenuButton> keyCollideList = new List<RingMenuButton>();
                 foreach (RingMenuButton item in this.showedItems)
                 {
                     if (item.BaseItem.ShortcutKey == targetKey)
                     {
-                        keyColideList.Add(item);
+                        keyCollideList.Add(item);
                         count++;
                     }
                 }
-                if (keyColideList.Count != 0)
+                if (keyCollideList.Count != 0)
                 {
                     // If only one item has this key, a plain press runs it at once. With Shift
                     // held, the item is only selected.
-                    if (keyColideList.Count == 1)
+                    if (keyCollideList.Count == 1)
                     {
                         if ((System.Windows.Forms.Control.ModifierKeys & System.Windows.Forms.Keys.Shift) != System.Windows.Forms.Keys.Shift)
                         {
-                            this.doButtonAction(keyColideList[0]);
+                            this.doButtonAction(keyCollideList[0]);
                         }
                         else
                         {
-                            this.ActiveButton = keyColideList[0];
+                            this.ActiveButton = keyCollideList[0];
                         }
                     }
                     else
@@ -682,21 +682,21 @@ namespace ProjectRingMenu
                         // With duplicate shortcuts, each press moves to the next matching item in
                         // ring order and wraps after the last. The key never runs an item in this
                         // case.
-                        if (this.keyCount > keyColideList.Count)
+                        if (this.keyCount > keyCollideList.Count)
                         {
                             this.keyCount = 1;
                         }
                         // If the item the count points at is already active, it is skipped.
                         // Otherwise the first press after clicking it would appear to do nothing.
-                        if (this.ActiveButton == keyColideList[this.keyCount - 1])
+                        if (this.ActiveButton == keyCollideList[this.keyCount - 1])
                         {
                             this.keyCount++;
-                            if (this.keyCount > keyColideList.Count)
+                            if (this.keyCount > keyCollideList.Count)
                             {
                                 this.keyCount = 1;
                             }
                         }
-                        this.ActiveButton = keyColideList[this.keyCount - 1];
+                        this.ActiveButton = keyCollideList[this.keyCount - 1];
                     }
                 }
             }
@@ -796,7 +796,7 @@ namespace ProjectRingMenu
                 {
                     if (!this.isAnimating)
                     {
-                        this.storyBoad = new Storyboard();
+                        this.storyBoard = new Storyboard();
                         this.countRotate = 0;
                         this.currentRotateCheckAngle = 0;
 
@@ -831,7 +831,7 @@ namespace ProjectRingMenu
             {
                 // Without animation the active item moves at once. The ring itself does not turn.
                 this.isForwarding = false;
-                this.activateNeighboerButton();
+                this.activateNeighborButton();
             }
         }
         /// <summary>
@@ -845,7 +845,7 @@ namespace ProjectRingMenu
                 {
                     if (this.isAnimating == false)
                     {
-                        this.storyBoad = new Storyboard();
+                        this.storyBoard = new Storyboard();
                         this.countRotate = 0;
                         this.currentRotateCheckAngle = 0;
                     }
@@ -867,7 +867,7 @@ namespace ProjectRingMenu
             else
             {
                 this.isForwarding = true;
-                this.activateNeighboerButton();
+                this.activateNeighborButton();
             }
         }
 
@@ -977,17 +977,17 @@ namespace ProjectRingMenu
                 this.mouseHook.MouseHooked -= new MouseHookedEventHandler(mouseHook_MouseHooked);
                 this.mouseHook.Dispose();
             }
-            if (this.keyboradHook != null)
+            if (this.keyboardHook != null)
             {
-                this.keyboradHook.KeyboardHooked -= new KeyboardHookedEventHandler(keyboradHook_KeyboardHooked);
-                this.keyboradHook.Dispose();
+                this.keyboardHook.KeyboardHooked -= new KeyboardHookedEventHandler(keyboardHook_KeyboardHooked);
+                this.keyboardHook.Dispose();
             }
             this.rootCanvas.Children.Clear();
             this.showingCanvas.Children.Clear();
             this.isAnimating = false;
             this.ringMenuBase.isOpen = false;
             this.descriptionCanvas.Children.Clear();
-            this.storyBoad = null;
+            this.storyBoard = null;
             this.activeButton = null;
             this.showedItems.Clear();
             this.ringMenuBase.IsPropertiesChanged = false;
@@ -1089,23 +1089,23 @@ namespace ProjectRingMenu
             Storyboard.SetTargetProperty(daOppositeAngleToItemRenderTransform, new PropertyPath(RotateTransform.AngleProperty));
             // Animations are appended to the shared storyboard while it is running. Restarting it
             // moves to the newest cumulative angle.
-            this.storyBoad.Children.Add(daRotate);
-            this.storyBoad.Children.Add(daOppositeAngleToItemRenderTransform);
+            this.storyBoard.Children.Add(daRotate);
+            this.storyBoard.Children.Add(daOppositeAngleToItemRenderTransform);
             // Completed is attached once per storyboard. A second attach on a queued step would
             // run the activation loop twice.
             if (!this.isAnimating)
             {
-                this.storyBoad.Completed += new EventHandler(storyBoad_Completed);
+                this.storyBoard.Completed += new EventHandler(storyBoard_Completed);
             }
             this.isAnimating = true;
-            this.BeginStoryboard(this.storyBoad);
+            this.BeginStoryboard(this.storyBoard);
         }
         /// <summary>
         /// 分割した回転のアニメーションが終わったときのイベントハンドラ。
         /// </summary>
         /// <param name="sender"></param>
         /// <param name="e"></param>
-        private void storyBoad_Completed(object sender, EventArgs e)
+        private void storyBoard_Completed(object sender, EventArgs e)
         {
             if (this.isAnimating)
             {
@@ -1113,7 +1113,7 @@ namespace ProjectRingMenu
                 // example, three quick wheel notches move it three places.
                 for (int i = 0; i < this.countRotate; i++)
                 {
-                    this.activateNeighboerButton();
+                    this.activateNeighborButton();
                 }
             }
             this.isAnimating = false;
@@ -1121,7 +1121,7 @@ namespace ProjectRingMenu
         /// <summary>
         /// アクティブなアイテムの次or前のアイテムをアクティブにする。
         /// </summary>
-        private void activateNeighboerButton()
+        private void activateNeighborButton()
         {
             if (this.isForwarding)
             {
@@ -1370,24 +1370,24 @@ namespace ProjectRingMenu
                     Type sourceType = assembly.GetType(this.ringMenuBase.SourceObjectName);
                     if (childNode.Attributes["Click"] != null)
                     {
-                        string moethodNameValue = childNode.Attributes["Click"].Value;
-                        MethodInfo method = sourceType.GetMethod(moethodNameValue, new Type[] { typeof(object), typeof(RoutedEventArgs) });
-                        RoutedEventHandler methoudDelegate = (RoutedEventHandler)Delegate.CreateDelegate(typeof(RoutedEventHandler), this.ringMenuBase.SourceObject, method);
-                        item.Click += methoudDelegate;
+                        string methodNameValue = childNode.Attributes["Click"].Value;
+                        MethodInfo method = sourceType.GetMethod(methodNameValue, new Type[] { typeof(object), typeof(RoutedEventArgs) });
+                        RoutedEventHandler methodDelegate = (RoutedEventHandler)Delegate.CreateDelegate(typeof(RoutedEventHandler), this.ringMenuBase.SourceObject, method);
+                        item.Click += methodDelegate;
                     }
                     if (childNode.Attributes["Enter"] != null)
                     {
-                        string moethodNameValue = childNode.Attributes["Enter"].Value;
-                        MethodInfo method = sourceType.GetMethod(moethodNameValue, new Type[] { typeof(object), typeof(MouseEventArgs) });
-                        MouseEventHandler methoudDelegate = (MouseEventHandler)Delegate.CreateDelegate(typeof(MouseEventHandler), this.ringMenuBase.SourceObject, method);
-                        item.Enter += methoudDelegate;
+                        string methodNameValue = childNode.Attributes["Enter"].Value;
+                        MethodInfo method = sourceType.GetMethod(methodNameValue, new Type[] { typeof(object), typeof(MouseEventArgs) });
+                        MouseEventHandler methodDelegate = (MouseEventHandler)Delegate.CreateDelegate(typeof(MouseEventHandler), this.ringMenuBase.SourceObject, method);
+                        item.Enter += methodDelegate;
                     }
                     if (childNode.Attributes["Leave"] != null)
                     {
-                        string moethodNameValue = childNode.Attributes["Leave"].Value;
-                        MethodInfo method = sourceType.GetMethod(moethodNameValue, new Type[] { typeof(object), typeof(MouseEventArgs) });
-                        MouseEventHandler methoudDelegate = (MouseEventHandler)Delegate.CreateDelegate(typeof(MouseEventHandler), this.ringMenuBase.SourceObject, method);
-                        item.Leave += methoudDelegate;
+                        string methodNameValue = childNode.Attributes["Leave"].Value;
+                        MethodInfo method = sourceType.GetMethod(methodNameValue, new Type[] { typeof(object), typeof(MouseEventArgs) });
+                        MouseEventHandler methodDelegate = (MouseEventHandler)Delegate.CreateDelegate(typeof(MouseEventHandler), this.ringMenuBase.SourceObject, method);
+                        item.Leave += methodDelegate;
                     }
                 }
                 parentItem.Add(item);
@@ -1575,16 +1575,16 @@ namespace ProjectRingMenu
                 this.mouseHook.MouseHooked -= new MouseHookedEventHandler(mouseHook_MouseHooked);
                 this.mouseHook.Dispose();
             }
-            if (this.keyboradHook != null)
+            if (this.keyboardHook != null)
             {
-                this.keyboradHook.KeyboardHooked -= new KeyboardHookedEventHandler(keyboradHook_KeyboardHooked);
-                this.keyboradHook.Dispose();
+                this.keyboardHook.KeyboardHooked -= new KeyboardHookedEventHandler(keyboardHook_KeyboardHooked);
+                this.keyboardHook.Dispose();
             }
 
             this.mouseHook = new MouseHook();
             this.mouseHook.MouseHooked += new MouseHookedEventHandler(mouseHook_MouseHooked);
-            this.keyboradHook = new KeyboardHook();
-            this.keyboradHook.KeyboardHooked += new KeyboardHookedEventHandler(keyboradHook_KeyboardHooked);
+            this.keyboardHook = new KeyboardHook();
+            this.keyboardHook.KeyboardHooked += new KeyboardHookedEventHandler(keyboardHook_KeyboardHooked);
         }
         /// <summary>
         /// Canvasを取り出す
@@ -1794,13 +1794,13 @@ namespace ProjectRingMenu
         /// <param name="angle">回転角度</param>
         private void setShowingAnimation(double angle)
         {
-            Storyboard showningStoryBoad = new Storyboard();//showing canvas を滑らかに回転させるStoryBoard
+            Storyboard showingStoryBoard = new Storyboard();//showing canvas を滑らかに回転させるStoryBoard
             DoubleAnimation daRotate = new DoubleAnimation();
             // By is relative, so each showing step turns a further anglePerItem from wherever the
             // previous step ended.
             daRotate.By = angle;
             daRotate.Duration = new Duration(TimeSpan.FromSeconds(showingTimePerItem));
-            daRotate.Completed += new EventHandler(showingStoryBoad_Completed);
+            daRotate.Completed += new EventHandler(showingStoryBoard_Completed);
             this.isAnimating = true;
             this.isShowing = true;
             DoubleAnimation daOppositeAngleToItemRenderTransform = new DoubleAnimation();
@@ -1810,9 +1810,9 @@ namespace ProjectRingMenu
             Storyboard.SetTargetProperty(daRotate, new PropertyPath(RotateTransform.AngleProperty));
             Storyboard.SetTargetName(daOppositeAngleToItemRenderTransform, "itemShowingRotateTransForm");
             Storyboard.SetTargetProperty(daOppositeAngleToItemRenderTransform, new PropertyPath(RotateTransform.AngleProperty));
-            showningStoryBoad.Children.Add(daOppositeAngleToItemRenderTransform);
-            showningStoryBoad.Children.Add(daRotate);
-            this.BeginStoryboard(showningStoryBoad);
+            showingStoryBoard.Children.Add(daOppositeAngleToItemRenderTransform);
+            showingStoryBoard.Children.Add(daRotate);
+            this.BeginStoryboard(showingStoryBoard);
         }
         /// <summary>
         /// 表示中のアイテムを常に上で表示するために
@@ -1821,7 +1821,7 @@ namespace ProjectRingMenu
         /// <param name="angle"></param>
         private void setCanvasIndicateAngle(double angle)
         {
-            Storyboard storyBoad = new Storyboard();
+            Storyboard storyBoard = new Storyboard();
             DoubleAnimation daRotate = new DoubleAnimation();
             daRotate.To = angle;
             // 5 ms makes this practically an instant set. It goes through a storyboard because
@@ -1836,8 +1836,8 @@ namespace ProjectRingMenu
             Storyboard.SetTargetProperty(daRotate, new PropertyPath(RotateTransform.AngleProperty));
             Storyboard.SetTargetName(daOppositeAngleToItemRenderTransform, "itemShowingRotateTransForm");
             Storyboard.SetTargetProperty(daOppositeAngleToItemRenderTransform, new PropertyPath(RotateTransform.AngleProperty));
-            storyBoad.Children.Add(daOppositeAngleToItemRenderTransform);
-            storyBoad.Children.Add(daRotate);
+            storyBoard.Children.Add(daOppositeAngleToItemRenderTransform);
+            storyBoard.Children.Add(daRotate);
 
             DoubleAnimation daRotate0 = new DoubleAnimation();
             daRotate0.To = angle;
@@ -1851,9 +1851,9 @@ namespace ProjectRingMenu
             Storyboard.SetTargetProperty(daRotate0, new PropertyPath(RotateTransform.AngleProperty));
             Storyboard.SetTargetName(daOppositeAngleToItemRenderTransform0, "itemRotateTransForm");
             Storyboard.SetTargetProperty(daOppositeAngleToItemRenderTransform0, new PropertyPath(RotateTransform.AngleProperty));
-            storyBoad.Children.Add(daOppositeAngleToItemRenderTransform0);
-            storyBoad.Children.Add(daRotate0);
-            this.BeginStoryboard(storyBoad);
+            storyBoard.Children.Add(daOppositeAngleToItemRenderTransform0);
+            storyBoard.Children.Add(daRotate0);
+            this.BeginStoryboard(storyBoard);
         }
 
         /// <summary>
@@ -1863,7 +1863,7 @@ namespace ProjectRingMenu
         /// <param name="angle"></param>
         private void setShowingCanvasIndicateAngle(double angle)
         {
-            Storyboard storyBoad = new Storyboard();
+            Storyboard storyBoard = new Storyboard();
             DoubleAnimation daRotate = new DoubleAnimation();
             daRotate.To = angle;
             daRotate.Duration = new Duration(TimeSpan.FromSeconds(0.1));
@@ -1875,16 +1875,16 @@ namespace ProjectRingMenu
             Storyboard.SetTargetProperty(daRotate, new PropertyPath(RotateTransform.AngleProperty));
             Storyboard.SetTargetName(daOppositeAngleToItemRenderTransform, "itemShowingRotateTransForm");
             Storyboard.SetTargetProperty(daOppositeAngleToItemRenderTransform, new PropertyPath(RotateTransform.AngleProperty));
-            storyBoad.Children.Add(daOppositeAngleToItemRenderTransform);
-            storyBoad.Children.Add(daRotate);
-            this.showingCanvas.BeginStoryboard(storyBoad);
+            storyBoard.Children.Add(daOppositeAngleToItemRenderTransform);
+            storyBoard.Children.Add(daRotate);
+            this.showingCanvas.BeginStoryboard(storyBoard);
         }
         /// <summary>
         /// ひとつづつ追加されていくStoryboardが終了したイベント
         /// </summary>
         /// <param name="sender"></param>
         /// <param name="e"></param>
-        private void showingStoryBoad_Completed(object sender, EventArgs e)
+        private void showingStoryBoard_Completed(object sender, EventArgs e)
         {
             // If the menu closed or another animation cleared the flag, the rest of the one-by-one
             // showing stops.
@@ -1980,7 +1980,7 @@ namespace ProjectRingMenu
         /// <param name="item"></param>
         /// <param name="isTrueItem">本物のアイテムか</param>
         /// <returns></returns>
-        private bool canUseChacheCanvas(RingMenuItem item, bool isTrueItem)
+        private bool canUseCacheCanvas(RingMenuItem item, bool isTrueItem)
         {
             // A cached canvas is usable only if the item is unchanged, real rather than a flying
             // copy, properties are unchanged, and it is not already on rootCanvas.
@@ -2225,9 +2225,9 @@ namespace ProjectRingMenu
             {
                 string methodName = item.MethodName;
                 MethodInfo method = baseType.GetMethod(methodName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.FlattenHierarchy, null, new Type[] { typeof(object), typeof(RoutedEventArgs) }, null);
-                RoutedEventHandler methoudDelegate = (RoutedEventHandler)Delegate.CreateDelegate(typeof(RoutedEventHandler), this.ringMenuBase.SourceObject, method);
+                RoutedEventHandler methodDelegate = (RoutedEventHandler)Delegate.CreateDelegate(typeof(RoutedEventHandler), this.ringMenuBase.SourceObject, method);
 
-                button.BaseItem.ButtonAction += methoudDelegate;
+                button.BaseItem.ButtonAction += methodDelegate;
             }
         }
         /// <summary>
@@ -2275,12 +2275,12 @@ namespace ProjectRingMenu
         {
             double resultWidth = 0;
             string S_character = character.ToString();
-            byte[] encordedCharacter = System.Text.Encoding.GetEncoding("Shift_JIS").GetBytes(S_character);
+            byte[] encodedCharacter = System.Text.Encoding.GetEncoding("Shift_JIS").GetBytes(S_character);
             // "&" marks an underlined shortcut letter and is not drawn, so it counts as zero
             // width.
             if (S_character != "&")
             {
-                if (encordedCharacter.Length == 1)
+                if (encodedCharacter.Length == 1)
                 {
                     // Widths are in half-width units: 1 for narrow, 1.6 for narrow uppercase, 2
                     // for wide, and 2.5 for CJK ideographs.
@@ -2789,7 +2789,7 @@ namespace ProjectRingMenu
             if (this.ringMenuBase.ShowingType == ShowingType.Animation)
             {
                 // Animated showing places item 0 directly, and the rest fly in one by one from
-                // showingStoryBoad_Completed.
+                // showingStoryBoard_Completed.
                 if (items.Skip(1).Any(item => item.Visible))
                 {
                     this.showingItem = this.getNextShowingItem();
@@ -2862,7 +2862,7 @@ namespace ProjectRingMenu
             da.From = 0.5;
             da.To = 1;
             da.Duration = new Duration(TimeSpan.FromSeconds(0.3));
-            da.Completed += new EventHandler(opacityStoryBoad_Completed);
+            da.Completed += new EventHandler(opacityStoryBoard_Completed);
             this.isAnimating = true;
             this.isShowing = true;
             Storyboard.SetTargetName(da, "rootCanvas");
@@ -2874,7 +2874,7 @@ namespace ProjectRingMenu
         /// <summary>
         /// 表示中の透明度を遷移終了後の動作
         /// </summary>
-        private void opacityStoryBoad_Completed(object sender, EventArgs e)
+        private void opacityStoryBoard_Completed(object sender, EventArgs e)
         {
             this.isAnimating = false;
             this.isShowing = false;
