@@ -28,7 +28,7 @@ namespace ProjectRingMenu
             }
         }
 
-        public RingMenuItemCollection(){;}
+        public RingMenuItemCollection(){}
         public RingMenuItemCollection(RingMenuItem item)
         {
             this.parentItem = item;

@@ -120,7 +120,6 @@ namespace ProjectRingMenu
                 this.descriptionContentCanvas.Children.Add(this.activeDescription);
             }
             string label = item.Label;
-            string icon = item.IconPath;
             string description = item.Description;
             this.descriptionCanvas.MinHeight = this.sizeSet.DescriptionHeight;
             System.Windows.Shapes.Rectangle rectangle = this.descriptionCanvas.Rectangle;
@@ -232,9 +231,6 @@ namespace ProjectRingMenu
                 value.Background = this.ringMenuBase.ActiveBackGroundColor;
                 this.activeButton = value;//現在のアクティブなコントロールを記憶しておく
                 RingMenuItem item = this.activeButton.BaseItem;
-                string label = item.Label;//設定を持ってくる
-                string icon = item.IconPath;
-                string description = item.Description;
                 this.setDescription(item);
                 //ここからは新しいアクティブポインタを発行する作業です
 
@@ -652,14 +648,12 @@ namespace ProjectRingMenu
                     this.keyCount = 1;
                     this.previousKey = targetKey;
                 }
-                int count = 0;
                 List<RingMenuButton> keyCollideList = new List<RingMenuButton>();
                 foreach (RingMenuButton item in this.showedItems)
                 {
                     if (item.BaseItem.ShortcutKey == targetKey)
                     {
                         keyCollideList.Add(item);
-                        count++;
                     }
                 }
                 if (keyCollideList.Count != 0)
@@ -968,8 +962,7 @@ namespace ProjectRingMenu
         {
             // The Closing event fires before any teardown, and Closed fires after it. Handlers of
             // Closing still see the hooks and items.
-            EventArgs eventArgs = new EventArgs();
-            this.ringMenuBase.invokeHandlerClosingRingMenu(eventArgs);
+            this.ringMenuBase.invokeHandlerClosingRingMenu(new EventArgs());
             // The hooks are unhooked and disposed on every close, so global keyboard and mouse
             // input is no longer swallowed after the menu goes away.
             if (this.mouseHook != null)
@@ -1000,8 +993,7 @@ namespace ProjectRingMenu
                 worker.DoWork += new DoWorkEventHandler(worker_DoWork);
                 worker.RunWorkerAsync();
             }
-            EventArgs eventArgs2 = new EventArgs();
-            this.ringMenuBase.invokeHandlerClosedRingMenu(eventArgs2);
+            this.ringMenuBase.invokeHandlerClosedRingMenu(new EventArgs());
         }
         /// <summary>
         /// アイテムに対してボタンを押す動作をさせる
@@ -1039,14 +1031,11 @@ namespace ProjectRingMenu
             }
             // An item with neither a handler nor children leaves the menu as it is.
             if (buttonValBuffer.Items.Count == 0) { return; }
-            int itemsCount = buttonValBuffer.Items.Count;
-            double anglePerItem = (double)360 / itemsCount;
             this.currentRingMenuItemCollection = buttonValBuffer.Items;
             int numMenu = this.getVisibleItemCount(this.currentRingMenuItemCollection);
             // Submenu angles use the visible count, while the action path above ignores
             // visibility. For example, 5 children with 1 hidden give 90° each.
             double anglePerVisibleItem = (double)360 / numMenu;
-            double angle = this.rotateTransForm.Angle;
             double currentItemLocationAngle = -90;
             this.currentAngle = 0;
             this.setCanvasIndicateAngle(0);//表示の時の親メニューにぶら下がっているポインタを戻す
@@ -1061,7 +1050,6 @@ namespace ProjectRingMenu
         private void addNavigationPanel()
         {
             string label = this.currentRingMenuItemCollection.ParentItem.Label;
-            string icon = this.currentRingMenuItemCollection.ParentItem.IconPath;
             TextBlock navigation = new TextBlock();
             navigation.FontSize = this.sizeSet.FontSize;
             navigation.Foreground = this.ringMenuBase.ForeColor;
@@ -1286,7 +1274,7 @@ namespace ProjectRingMenu
         /// <param name="parentItem"></param>
         private void resurgenceRingMenuList(XmlNode parentNode, RingMenuItemCollection parentItem)
         {
-            foreach (XmlNode childNode in ((XmlNode)parentNode).ChildNodes)
+            foreach (XmlNode childNode in parentNode.ChildNodes)
             {
                 // Comments and other non-element nodes carry no item.
                 if (childNode.NodeType != XmlNodeType.Element)
@@ -1366,7 +1354,6 @@ namespace ProjectRingMenu
                 if (this.ringMenuBase.SourceObject != null)
                 {
                     Assembly assembly = this.ringMenuBase.Assembly;
-                    Type[] typeList = assembly.GetTypes();
                     Type sourceType = assembly.GetType(this.ringMenuBase.SourceObjectName);
                     if (childNode.Attributes["Click"] != null)
                     {
@@ -1420,11 +1407,9 @@ namespace ProjectRingMenu
         /// <returns>マウスの位置</returns>
         internal System.Windows.Point GetMousePoint()
         {
-            System.Windows.Point mousePoint;
-            var tmp = System.Windows.Forms.Cursor.Position;
+            System.Drawing.Point cursorPosition = System.Windows.Forms.Cursor.Position;
             // Screen pixels from Windows Forms are used directly as WPF units.
-            mousePoint = new System.Windows.Point(tmp.X, System.Windows.Forms.Cursor.Position.Y);
-            return mousePoint;
+            return new System.Windows.Point(cursorPosition.X, cursorPosition.Y);
         }
         /// <summary>
         /// マウスの位置をチェックし、マウスが画面の右下にある場合画面内また外に移動
@@ -1490,7 +1475,6 @@ namespace ProjectRingMenu
                 this.currentRingMenuItemCollection = this.ringMenuBase.Items;
                 int numMenu = this.getVisibleItemCount(this.currentRingMenuItemCollection);
                 Assembly assembly = this.ringMenuBase.Assembly;
-                Type[] typeList = assembly.GetTypes();
                 if (this.ringMenuBase.SourceObjectName != null)
                 {
                     this.baseType = assembly.GetType(this.ringMenuBase.SourceObjectName);
@@ -1556,8 +1540,7 @@ namespace ProjectRingMenu
                     this.rootCanvas.BringIntoView();
                     this.Activate();
                     this.Focus();
-                    EventArgs e2 = new EventArgs();
-                    this.ringMenuBase.invokeHandlerShowedRingMenu(e2);
+                    this.ringMenuBase.invokeHandlerShowedRingMenu(new EventArgs());
                 }
                 catch { }
             }
@@ -2016,8 +1999,6 @@ namespace ProjectRingMenu
         {
             string label = item.Label;
             string icon = item.IconPath;
-            string description = item.Description;
-            string value = item.Value;//設定を変更する
             Canvas buttonCanvas;//内部に設定を変更する
             Canvas iconCanvasBuff;
 
@@ -2492,8 +2473,7 @@ namespace ProjectRingMenu
                 // This hit-tests at the live cursor position. Anything but a Border counts as a
                 // menu element, because a Border is what a hit on the window background returns.
                 Point p = this.GetMousePoint();
-                IInputElement inputElement = null;
- inputElement = this.InputHitTest(p);
+                IInputElement inputElement = this.InputHitTest(p);
                 if (inputElement == null)
                 {
                     return false;
@@ -2631,7 +2611,6 @@ namespace ProjectRingMenu
             }
             canvas.IsHitTestVisible = false;
             canvas.VerticalAlignment = VerticalAlignment.Stretch;
-            StackPanel panel = new StackPanel();
             resultIconCanvas.Width = iconSize.Width;
             resultIconCanvas.Height = iconSize.Height;
             resultIconCanvas.RenderSize = iconSize;
@@ -2707,8 +2686,6 @@ namespace ProjectRingMenu
             Canvas resultCanvas = (Canvas)XamlReader.Load(stream);
             resultCanvas.IsHitTestVisible = false;
             resultCanvas.VerticalAlignment = VerticalAlignment.Stretch;
-            StackPanel panel = new StackPanel();
-
             resultCanvas.Width = iconSize.Width;
             resultCanvas.Height = iconSize.Height;
             resultCanvas.RenderSize = iconSize;
@@ -2719,9 +2696,7 @@ namespace ProjectRingMenu
         private Canvas getIconCanvasFromResources(string iconSource, Canvas icon, System.Windows.Size iconSize, RingMenuItem item)
         {
             Assembly assembly = this.ringMenuBase.Assembly;//アセンブリをとってくる
-            // GetTypes is called before GetType, matching showMenus. Resource names are the source
-            // type's namespace plus "." plus IconPath.
-            assembly.GetTypes();
+            // Resource names are the source type's namespace plus "." plus IconPath.
             Type sourceType = assembly.GetType(this.ringMenuBase.SourceObjectName);//アセンブリからソースを指定するやつ
             string nameSpace = sourceType.Namespace;
             System.IO.Stream stream;

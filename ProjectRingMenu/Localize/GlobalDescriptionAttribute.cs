@@ -15,8 +15,7 @@ namespace ProjectRingMenu.Localize {
             get {
                 // The constructor argument is a resource key; GetString returns null when the key
                 // is missing, leaving the description empty.
-                string value  = ResourceManager.GetString(DescriptionValue);
-                return value;
+                return ResourceManager.GetString(DescriptionValue);
             }
         }
     }
