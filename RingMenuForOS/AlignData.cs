@@ -49,15 +49,15 @@ namespace RingMenuForOS
             XmlAttribute customIndexAttribute = document.CreateAttribute("custom");
             customIndexAttribute.Value = this.CustomIndex.ToString();
 
-            XmlAttribute labelAttibute = document.CreateAttribute("label");
-            labelAttibute.Value = this.Label;
+            XmlAttribute labelAttribute = document.CreateAttribute("label");
+            labelAttribute.Value = this.Label;
 
             XmlAttribute typeAttribute = document.CreateAttribute("type");
             typeAttribute.Value = this.AlignType.ToString();
             
             nodeAlignData.Attributes.Append(defaultIndexAttribute);
             nodeAlignData.Attributes.Append(customIndexAttribute);
-            nodeAlignData.Attributes.Append(labelAttibute);
+            nodeAlignData.Attributes.Append(labelAttribute);
             nodeAlignData.Attributes.Append(typeAttribute);
 
             return nodeAlignData;

@@ -261,7 +261,7 @@ namespace RingMenuForOS
         /// Uses the same setup as CheckHasMenu but returns the text of every entry, with submenu
         /// entries listed right after their parent entry.
         /// </summary>
-        internal static List<string> GetCheckMenuContaingFileNameList(List<string> selectedFilePathList, bool isBackground)
+        internal static List<string> GetCheckMenuContainingFileNameList(List<string> selectedFilePathList, bool isBackground)
         {
             IntPtr pDeskTopFolder;
             Win32Helper.SHGetDesktopFolder(out pDeskTopFolder);

@@ -101,7 +101,7 @@ namespace RingMenuForOS
         public RingMenuItem GetRingMenuItemFromVerb(string verb)
         {
             RingMenuItem item;
-            if (skin != null && skin.casheRingMenuItemDictionary.TryGetValue(verb, out item))
+            if (skin != null && skin.cacheRingMenuItemDictionary.TryGetValue(verb, out item))
             {
                 return item;
             }
@@ -315,13 +315,13 @@ namespace RingMenuForOS
                 string verb = IContextMenuHelper.GetIContextMenuCommandString(SelectedFilePathList, false, i);
                 string name;
                 RingMenuItem item;
-                if (skin != null && skin.casheRingMenuItemDictionary.TryGetValue(verb, out item))
+                if (skin != null && skin.cacheRingMenuItemDictionary.TryGetValue(verb, out item))
                 {
                     setMethodIfNone(item, "invokeCommandForShellWithIContextMenu", verb);
                 }
-                else if (skin != null && skin.casheMenuLabe.TryGetValue(label, out name))
+                else if (skin != null && skin.cacheMenuLabel.TryGetValue(label, out name))
                 {
-                    item = skin.casheRingMenuItemDictionary[name];
+                    item = skin.cacheRingMenuItemDictionary[name];
                     setMethodIfNone(item, "invokeCommandForShell", label);
                 }
                 else if (SettingContainer.setting.ShowUnknownMenu)

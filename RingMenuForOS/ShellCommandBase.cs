@@ -101,9 +101,9 @@ namespace RingMenuForOS
         //アクティブディスクトップ
         public void DreamScene(Object sender, RoutedEventArgs e)
         {
-            RingMenuItem RingMenuItem = sender as RingMenuItem;
+            RingMenuItem ringMenuItem = sender as RingMenuItem;
             // The item Value must be an integer string, or int.Parse throws.
-            int value = int.Parse((RingMenuItem).Value);
+            int value = int.Parse(ringMenuItem.Value);
 
             // If the window is not found the handle is 0, and the post then has no target window.
             int DreamSceneHandle = Win32Helper.FindWindow("DreamSceneNotificationWindow", null);
@@ -113,8 +113,8 @@ namespace RingMenuForOS
         //指定したキーを送信する
         public void SendKeysForShell(Object sender, RoutedEventArgs e)
         {
-            RingMenuItem RingMenuItem = sender as RingMenuItem;
-            String value = (RingMenuItem).Value;
+            RingMenuItem ringMenuItem = sender as RingMenuItem;
+            String value = ringMenuItem.Value;
 
             // Keys go through a worker for the same reason as ReturnFromRecycleBox. The SendKeys
             // string in Value is passed as the worker argument.
@@ -134,11 +134,11 @@ namespace RingMenuForOS
         //タスクトレーのWMCommandを送信する
         public void WMCommandToTaskWnd(object sender, RoutedEventArgs e)
         {
-            RingMenuItem RingMenuItem = sender as RingMenuItem;
+            RingMenuItem ringMenuItem = sender as RingMenuItem;
 
             // 0x0111 is WM_COMMAND. The item Value is the command id given to the taskbar window.
             int taskWndHandle = Win32Helper.FindWindow("Shell_TrayWnd", "");
-            Win32Helper.PostMessage(taskWndHandle, 0x0111, int.Parse(RingMenuItem.Value), 0);
+            Win32Helper.PostMessage(taskWndHandle, 0x0111, int.Parse(ringMenuItem.Value), 0);
         }
 
         //整列
@@ -276,30 +276,30 @@ namespace RingMenuForOS
         private List<IntPtr> getWindowHandleListFromToolBarCommand(int toolBarCommand)
         {
             int toolbarHandle = Win32Helper.GetToolbarWindowHandle();
-            int currentToolBarLable = ringMenuManager.CurrentToolBarIndex;
+            int currentToolBarIndex = ringMenuManager.CurrentToolBarIndex;
 
             int buttonCount = Win32Helper.SendMessage(toolbarHandle, (uint)Win32Helper.WindowMessages.TB_BUTTONCOUNT, 0, 0);
-            bool isEnablestatement = false;
+            bool isNextGroup = false;
 
             List<IntPtr> windowHandleList = new List<IntPtr>();
-            for (int i = currentToolBarLable + 1; (i < buttonCount && isEnablestatement == false); i++)
+            for (int i = currentToolBarIndex + 1; (i < buttonCount && isNextGroup == false); i++)
             {
-                TBBUTTON target_tbbutton = new TBBUTTON();
-                string lpString = string.Empty;
-                IntPtr buttontxt = new IntPtr();
+                TBBUTTON tbButton = new TBBUTTON();
+                string text = string.Empty;
+                IntPtr windowHandle = new IntPtr();
 
                 // A button that cannot be read is skipped and does not end the scan.
-                Boolean result = Unsafe.GetTBButton(new IntPtr(toolbarHandle), i, ref target_tbbutton, ref lpString, ref buttontxt);
+                Boolean result = Unsafe.GetTBButton(new IntPtr(toolbarHandle), i, ref tbButton, ref text, ref windowHandle);
 
                 if (result)
                 {
-                    if (buttontxt != IntPtr.Zero)
+                    if (windowHandle != IntPtr.Zero)
                     {
-                        windowHandleList.Add(buttontxt);
+                        windowHandleList.Add(windowHandle);
                     }
                     else
                     {
-                        isEnablestatement = true;
+                        isNextGroup = true;
                     }
                 }
             }
@@ -308,13 +308,13 @@ namespace RingMenuForOS
         }
 
         //デスクトップで右クリックメニューを使ってShellを実行する
-        public void invokeCommandForShellInDesktop(String cmd, Boolean isUsingGetCommandStringWithIContetMenu)
+        public void invokeCommandForShellInDesktop(String cmd, Boolean isUsingGetCommandStringWithIContextMenu)
         {
-            IntPtr pidl = new IntPtr();
-            // The out value is the desktop IShellFolder interface pointer, not a pidl. It is
-            // released in finally like the other interface pointers.
-            Win32Helper.SHGetDesktopFolder(out pidl);
-            IShellFolder desktopShellFolder = (IShellFolder)Marshal.GetTypedObjectForIUnknown(pidl, typeof(IShellFolder));
+            IntPtr desktopFolderPtr = new IntPtr();
+            // The out value is the desktop IShellFolder interface pointer. It is released in
+            // finally like the other interface pointers.
+            Win32Helper.SHGetDesktopFolder(out desktopFolderPtr);
+            IShellFolder desktopShellFolder = (IShellFolder)Marshal.GetTypedObjectForIUnknown(desktopFolderPtr, typeof(IShellFolder));
 
             IntPtr shellViewObj;
             desktopShellFolder.CreateViewObject(IntPtr.Zero, ref ShellAPI.IID_IShellView, out shellViewObj);
@@ -339,9 +339,9 @@ namespace RingMenuForOS
                     ShellAPI.CMF.CMF_EXPLORE | ShellAPI.CMF.CMF_CANRENAME | (Control.ModifierKeys.HasFlag(Keys.Shift) ? ShellAPI.CMF.CMF_EXTENDEDVERBS : 0));
 
                 int originalMenuId;
-                if (isUsingGetCommandStringWithIContetMenu)
+                if (isUsingGetCommandStringWithIContextMenu)
                 {
-                    originalMenuId = getOriginalMenuId2(cmd, icm);
+                    originalMenuId = getOriginalMenuIdFromVerb(cmd, icm);
                 }
                 else
                 {
@@ -374,10 +374,10 @@ namespace RingMenuForOS
                     Marshal.Release(cmPunk);
                     cmPunk = IntPtr.Zero;
                 }
-                if (pidl != IntPtr.Zero)
+                if (desktopFolderPtr != IntPtr.Zero)
                 {
-                    Marshal.Release(pidl);
-                    pidl = IntPtr.Zero;
+                    Marshal.Release(desktopFolderPtr);
+                    desktopFolderPtr = IntPtr.Zero;
                 }
                 if (desktopShellFolder != null)
                 {
@@ -407,9 +407,9 @@ namespace RingMenuForOS
             if (ringMenuManager.SelectedFilePathList.Count > 0)
             {
                 String targetPath = ringMenuManager.SelectedFilePathList[0];
-                StringBuilder string1 = new StringBuilder(1024);
-                Win32Helper.GetClassName(ringMenuManager.mainWindowHandle, string1, string1.Capacity);
-                if (string1.ToString() == "Progman" && ringMenuManager.IsBackgroundMenu)
+                StringBuilder className = new StringBuilder(1024);
+                Win32Helper.GetClassName(ringMenuManager.mainWindowHandle, className, className.Capacity);
+                if (className.ToString() == "Progman" && ringMenuManager.IsBackgroundMenu)
                 {
                     //デスクトップ
                     invokeCommandForShellInDesktop(cmd, false);
@@ -422,23 +422,23 @@ namespace RingMenuForOS
         }
         public void invokeCommandForShell(Object sender, RoutedEventArgs e)
         {
-            RingMenuItem RingMenuItem = sender as RingMenuItem;
+            RingMenuItem ringMenuItem = sender as RingMenuItem;
 
             // The verb string includes the labels of the parent menus, to match the path format of
             // getOriginalMenuId.
-            String cmd = ringMenuManager.getVerbIncludedParentMenuString(RingMenuItem.Value, RingMenuItem.ParentMenuItem);
+            String cmd = ringMenuManager.getVerbIncludedParentMenuString(ringMenuItem.Value, ringMenuItem.ParentMenuItem);
 
             invokeCommandForShell(cmd);
         }
         public void invokeCommandForShellWithIContextMenu(Object sender, RoutedEventArgs e)
         {
-            RingMenuItem RingMenuItem = sender as RingMenuItem;
+            RingMenuItem ringMenuItem = sender as RingMenuItem;
 
-            String cmd = RingMenuItem.Value;
+            String cmd = ringMenuItem.Value;
 
-            StringBuilder string1 = new StringBuilder(1024);
-            Win32Helper.GetClassName(ringMenuManager.mainWindowHandle, string1, string1.Capacity);
-            if (string1.ToString() == "Progman" && ringMenuManager.IsBackgroundMenu)
+            StringBuilder className = new StringBuilder(1024);
+            Win32Helper.GetClassName(ringMenuManager.mainWindowHandle, className, className.Capacity);
+            if (className.ToString() == "Progman" && ringMenuManager.IsBackgroundMenu)
             {
                 //デスクトップ
                 invokeCommandForShellInDesktop(cmd, true);
@@ -453,16 +453,16 @@ namespace RingMenuForOS
         /// selected items must share the parent of the first path, because child names are parsed
         /// against that one folder.
         /// </summary>
-        public void invokeCommandForShell(String cmd, Boolean isUsingGetCommandStringWithIContetMenu)
+        public void invokeCommandForShell(String cmd, Boolean isUsingGetCommandStringWithIContextMenu)
         {
-            StringBuilder string1 = new StringBuilder(1024);
+            StringBuilder className = new StringBuilder(1024);
 
-            IntPtr pidl = new IntPtr();
-            Win32Helper.SHGetDesktopFolder(out pidl);
-            IShellFolder desktopShellFolder = (IShellFolder)Marshal.GetTypedObjectForIUnknown(pidl, typeof(IShellFolder));
+            IntPtr desktopFolderPtr = new IntPtr();
+            Win32Helper.SHGetDesktopFolder(out desktopFolderPtr);
+            IShellFolder desktopShellFolder = (IShellFolder)Marshal.GetTypedObjectForIUnknown(desktopFolderPtr, typeof(IShellFolder));
 
             IntPtr parentPidl = new IntPtr();
-            IntPtr parentPidl2 = IntPtr.Zero;
+            IntPtr parentShellFolderPtr = IntPtr.Zero;
             IShellFolder parentShellFolder = null;
             IntPtr[] childPidlArray;
             // A background menu uses only one child, the folder itself.
@@ -487,8 +487,8 @@ namespace RingMenuForOS
                 length = (uint)parentFolderPath.Length;
                 uAttr = 0;
                 desktopShellFolder.ParseDisplayName(IntPtr.Zero, IntPtr.Zero, ringMenuManager.SelectedFilePathList[0], ref length, out childPidlArray[0], ref uAttr);
-                Win32Helper.SHGetDesktopFolder(out parentPidl2);
-                parentShellFolder = (IShellFolder)Marshal.GetTypedObjectForIUnknown(parentPidl2, typeof(IShellFolder));
+                Win32Helper.SHGetDesktopFolder(out parentShellFolderPtr);
+                parentShellFolder = (IShellFolder)Marshal.GetTypedObjectForIUnknown(parentShellFolderPtr, typeof(IShellFolder));
             }
             else //[ファイルシステムオブジェクトのとき]
             {
@@ -508,9 +508,9 @@ namespace RingMenuForOS
 
                 IntPtr pidl1 = parentPidl;
                 //親IDLからShellFolderを取得
-                if (desktopShellFolder.BindToObject(pidl1, IntPtr.Zero, ref ShellAPI.IID_IShellFolder, out parentPidl2) == 0)
+                if (desktopShellFolder.BindToObject(pidl1, IntPtr.Zero, ref ShellAPI.IID_IShellFolder, out parentShellFolderPtr) == 0)
                 {
-                    parentShellFolder = (IShellFolder)Marshal.GetTypedObjectForIUnknown(parentPidl2, typeof(IShellFolder));
+                    parentShellFolder = (IShellFolder)Marshal.GetTypedObjectForIUnknown(parentShellFolderPtr, typeof(IShellFolder));
                 }
 
                 uint length1 = (uint)ringMenuManager.SelectedFilePathList[0].Length;
@@ -596,9 +596,9 @@ namespace RingMenuForOS
                     {
                         Marshal.Release(pContextMenu3);
                     }
-                    if (isUsingGetCommandStringWithIContetMenu)
+                    if (isUsingGetCommandStringWithIContextMenu)
                     {
-                        originalMenuId = getOriginalMenuId2(cmd, icm);
+                        originalMenuId = getOriginalMenuIdFromVerb(cmd, icm);
                     }
                     else
                     {
@@ -632,13 +632,13 @@ namespace RingMenuForOS
                         cmPunk = IntPtr.Zero;
                     }
 
-                    Marshal.Release(parentPidl2);
-                    parentPidl2 = IntPtr.Zero;
+                    Marshal.Release(parentShellFolderPtr);
+                    parentShellFolderPtr = IntPtr.Zero;
 
-                    if (pidl != IntPtr.Zero)
+                    if (desktopFolderPtr != IntPtr.Zero)
                     {
-                        Marshal.Release(pidl);
-                        pidl = IntPtr.Zero;
+                        Marshal.Release(desktopFolderPtr);
+                        desktopFolderPtr = IntPtr.Zero;
                     }
                     // Item id lists are shell task memory, not COM objects, so they are freed.
                     if (parentPidl != IntPtr.Zero)
@@ -674,14 +674,14 @@ namespace RingMenuForOS
             List<String> menuList = new List<String>();
 
             //指定されたファイルから、子IDLを取得する。
-            StringBuilder string1 = new StringBuilder(1024);
+            StringBuilder className = new StringBuilder(1024);
 
-            IntPtr pidl = new IntPtr();
-            Win32Helper.SHGetDesktopFolder(out pidl);
-            IShellFolder desktopShellFolder = (IShellFolder)Marshal.GetTypedObjectForIUnknown(pidl, typeof(IShellFolder));
+            IntPtr desktopFolderPtr = new IntPtr();
+            Win32Helper.SHGetDesktopFolder(out desktopFolderPtr);
+            IShellFolder desktopShellFolder = (IShellFolder)Marshal.GetTypedObjectForIUnknown(desktopFolderPtr, typeof(IShellFolder));
 
             IntPtr parentPidl = new IntPtr();
-            IntPtr parentPidl2 = IntPtr.Zero;
+            IntPtr parentShellFolderPtr = IntPtr.Zero;
             IShellFolder parentShellFolder = null;
             IntPtr[] childPidlArray = new IntPtr[1];
             string parentFolderPath = "";
@@ -701,9 +701,9 @@ namespace RingMenuForOS
 
             IntPtr pidl1 = parentPidl;
             //親IDLからShellFolderを取得
-            if (desktopShellFolder.BindToObject(pidl1, IntPtr.Zero, ref ShellAPI.IID_IShellFolder, out parentPidl2) == 0)
+            if (desktopShellFolder.BindToObject(pidl1, IntPtr.Zero, ref ShellAPI.IID_IShellFolder, out parentShellFolderPtr) == 0)
             {
-                parentShellFolder = (IShellFolder)Marshal.GetTypedObjectForIUnknown(parentPidl2, typeof(IShellFolder));
+                parentShellFolder = (IShellFolder)Marshal.GetTypedObjectForIUnknown(parentShellFolderPtr, typeof(IShellFolder));
             }
 
             uint length1 = (uint)path.Length;
@@ -762,13 +762,13 @@ namespace RingMenuForOS
                         cmPunk = IntPtr.Zero;
                     }
 
-                    Marshal.Release(parentPidl2);
-                    parentPidl2 = IntPtr.Zero;
+                    Marshal.Release(parentShellFolderPtr);
+                    parentShellFolderPtr = IntPtr.Zero;
 
-                    if (pidl != IntPtr.Zero)
+                    if (desktopFolderPtr != IntPtr.Zero)
                     {
-                        Marshal.Release(pidl);
-                        pidl = IntPtr.Zero;
+                        Marshal.Release(desktopFolderPtr);
+                        desktopFolderPtr = IntPtr.Zero;
                     }
                     // Item id lists are shell task memory, not COM objects, so they are freed.
                     if (parentPidl != IntPtr.Zero)
@@ -835,7 +835,7 @@ namespace RingMenuForOS
         /// that callers can subtract 1 exactly as for menu ids. Example: a match at offset 7
         /// returns 8, which is then invoked as 7. It returns 0 on no match.
         /// </summary>
-        private int getOriginalMenuId2(String cmd, IContextMenu icontextMenu)
+        private int getOriginalMenuIdFromVerb(String cmd, IContextMenu icontextMenu)
         {
             for (uint i = 0; i < 300; i++)
             {
@@ -960,11 +960,11 @@ namespace RingMenuForOS
 
         public void WMCommandPaste(Object sender, RoutedEventArgs e)
         {
-            StringBuilder string1 = new StringBuilder(1024);
-            Win32Helper.GetClassName(ringMenuManager.mainWindowHandle, string1, string1.Capacity);
+            StringBuilder className = new StringBuilder(1024);
+            Win32Helper.GetClassName(ringMenuManager.mainWindowHandle, className, className.Capacity);
             // Explorer windows (CabinetWClass) and other shell windows use different command ids
             // for paste.
-            if (string1.ToString() == "CabinetWClass")
+            if (className.ToString() == "CabinetWClass")
             {
                 WMCommand("28698");
             }
@@ -976,9 +976,9 @@ namespace RingMenuForOS
 
         public void WMCommandPasteShortcut(Object sender, RoutedEventArgs e)
         {
-            StringBuilder string1 = new StringBuilder(1024);
-            Win32Helper.GetClassName(ringMenuManager.mainWindowHandle, string1, string1.Capacity);
-            if (string1.ToString() == "CabinetWClass")
+            StringBuilder className = new StringBuilder(1024);
+            Win32Helper.GetClassName(ringMenuManager.mainWindowHandle, className, className.Capacity);
+            if (className.ToString() == "CabinetWClass")
             {
                 WMCommand("28700"); //ショートカットの貼り付け
             }
@@ -991,9 +991,9 @@ namespace RingMenuForOS
 
         public void WMCommandRefresh(Object sender, RoutedEventArgs e)
         {
-            StringBuilder string1 = new StringBuilder(1024);
-            Win32Helper.GetClassName(ringMenuManager.mainWindowHandle, string1, string1.Capacity);
-            if (string1.ToString() == "CabinetWClass")
+            StringBuilder className = new StringBuilder(1024);
+            Win32Helper.GetClassName(ringMenuManager.mainWindowHandle, className, className.Capacity);
+            if (className.ToString() == "CabinetWClass")
             {
                 WMCommand("41504");
             }
@@ -1024,8 +1024,8 @@ namespace RingMenuForOS
         //shellのOpenAsの挙動をエミュレートするもの
         public void OpenAsIndicateProgram(Object sender, RoutedEventArgs e)
         {
-            RingMenuItem RingMenuItem = sender as RingMenuItem;
-            String programPath = (RingMenuItem).Value;
+            RingMenuItem ringMenuItem = sender as RingMenuItem;
+            String programPath = ringMenuItem.Value;
 
             ProcessStartInfo pi = new ProcessStartInfo();
             // shimgvw.dll is not an executable, so its viewer is launched through rundll32 from
@@ -1058,8 +1058,8 @@ namespace RingMenuForOS
         //shellのOpenAsの挙動をエミュレートするもの
         public void OpenAsIndicateProgramByID(Object sender, RoutedEventArgs e)
         {
-            RingMenuItem RingMenuItem = sender as RingMenuItem;
-            String programPath = (RingMenuItem).Value;
+            RingMenuItem ringMenuItem = sender as RingMenuItem;
+            String programPath = ringMenuItem.Value;
 
             ProcessStartInfo pi = new ProcessStartInfo();
 
@@ -1091,8 +1091,8 @@ namespace RingMenuForOS
         //ファイルのコマンドを起動する。
         public void ShellExecuteForFile(Object sender, RoutedEventArgs e)
         {
-            RingMenuItem RingMenuItem = sender as RingMenuItem;
-            String value = (RingMenuItem).Value;
+            RingMenuItem ringMenuItem = sender as RingMenuItem;
+            String value = ringMenuItem.Value;
 
             shellExecute(value, ringMenuManager.SelectedFilePathList[0], 0);
         }
@@ -1106,8 +1106,8 @@ namespace RingMenuForOS
 
         public void OpenShell(Object sender, RoutedEventArgs e)
         {
-            RingMenuItem RingMenuItem = sender as RingMenuItem;
-            String filePath = (RingMenuItem).Value;
+            RingMenuItem ringMenuItem = sender as RingMenuItem;
+            String filePath = ringMenuItem.Value;
 
             // A length-3 path such as "C:\" is a drive. It is opened through ShellExecute, and
             // other items by pressing Enter in the focused window.
@@ -1127,40 +1127,40 @@ namespace RingMenuForOS
         //WEBを開く
         public void OpenWeb(Object sender, RoutedEventArgs e)
         {
-            RingMenuItem RingMenuItem = sender as RingMenuItem;
-            String url = (RingMenuItem).Value;
+            RingMenuItem ringMenuItem = sender as RingMenuItem;
+            String url = ringMenuItem.Value;
             Process.Start(url);
         }
 
         //利用するアプリケーションを設定する
         public void InvokeMediaMenu(Object sender, RoutedEventArgs e)
         {
-            RingMenuItem RingMenuItem = sender as RingMenuItem;
+            RingMenuItem ringMenuItem = sender as RingMenuItem;
 
             //右クリックメニューを表示
-            if (!IContextMenuHelper.CheckHasMenu(ringMenuManager.SelectedFilePathList, false, RingMenuItem.Value))
+            if (!IContextMenuHelper.CheckHasMenu(ringMenuManager.SelectedFilePathList, false, ringMenuItem.Value))
             {
                 //フォルダのとき
                 if (Directory.Exists(ringMenuManager.SelectedFilePathList[0]))
                 {
-                    String tagertIni = ringMenuManager.SelectedFilePathList[0] + "/desktop.ini";
-                    if (File.Exists(tagertIni))
+                    String targetIni = ringMenuManager.SelectedFilePathList[0] + "/desktop.ini";
+                    if (File.Exists(targetIni))
                     {
                     }
                     else
                     {
                         //フォルダにdektop.iniがなければ作成する
                         System.IO.StreamWriter sw = new System.IO.StreamWriter(
-                            tagertIni, false, System.Text.Encoding.GetEncoding(932));
+                            targetIni, false, System.Text.Encoding.GetEncoding(932));
                         sw.Write(Properties.Resources.desktopIni);
                         sw.Close();
 
                         //システムかつ不可視に設定
-                        File.SetAttributes(tagertIni, File.GetAttributes(tagertIni) | FileAttributes.System | FileAttributes.Hidden);
+                        File.SetAttributes(targetIni, File.GetAttributes(targetIni) | FileAttributes.System | FileAttributes.Hidden);
                     }
                 }
             }
-            invokeCommandForShell(RingMenuItem.Value);
+            invokeCommandForShell(ringMenuItem.Value);
         }
 
         /// <summary>
@@ -1211,14 +1211,14 @@ namespace RingMenuForOS
         }
         public void SendTo(Object sender, RoutedEventArgs e)
         {
-            RingMenuItem RingMenuItem = sender as RingMenuItem;
-            String filePath_shortCut = (RingMenuItem).Value;
-            String extention = Path.GetExtension(filePath_shortCut);
+            RingMenuItem ringMenuItem = sender as RingMenuItem;
+            String filePath_shortCut = ringMenuItem.Value;
+            String extension = Path.GetExtension(filePath_shortCut);
             String sourceFileName = Path.GetFileName(ringMenuManager.SelectedFilePathList[0]);
             // Send To targets are told apart by extension. .mydocs moves the file into Documents:
             // copy first, then delete the source, asking before overwriting. .DeskLink makes a
             // desktop shortcut, and anything else is started with the file as its argument.
-            if (extention == ".mydocs")
+            if (extension == ".mydocs")
             {
                 //対象のディレクトリに同じファイルがあるときの処理。
 
@@ -1245,7 +1245,7 @@ namespace RingMenuForOS
                 }
 
             }
-            else if (extention == ".DeskLink")
+            else if (extension == ".DeskLink")
             {
                 //デスクトップ上にショートカットを作成する
 
@@ -1397,9 +1397,9 @@ namespace RingMenuForOS
         }
         public void WMSysCommand(Object sender, RoutedEventArgs e)
         {
-            RingMenuItem RingMenuItem = sender as RingMenuItem;
+            RingMenuItem ringMenuItem = sender as RingMenuItem;
 
-            string value = (RingMenuItem).Value;
+            string value = ringMenuItem.Value;
 
             WMSysCommand(ringMenuManager.mainWindowHandle, int.Parse(value));
         }
@@ -1435,7 +1435,7 @@ namespace RingMenuForOS
         public void InvokeContextMenuFromIndex(RingMenuItem item)
         {
             isInvokeContextMenu = true;
-            SendMesasgeToMenu(item);
+            SendMessageToMenu(item);
         }
 
         public int CurrentMenuIndex
@@ -1450,11 +1450,11 @@ namespace RingMenuForOS
         /// currentMenuIndex ends up holding the innermost item's Value, which must be an integer
         /// string.
         /// </summary>
-        private void SendMesasgeToMenu(RingMenuItem item)
+        private void SendMessageToMenu(RingMenuItem item)
         {
             if (item.ParentMenuItem != null)
             {
-                SendMesasgeToMenu(item.ParentMenuItem);
+                SendMessageToMenu(item.ParentMenuItem);
             }
 
             Win32Helper.SetForegroundWindow(ringMenuManager.mainWindowHandle);

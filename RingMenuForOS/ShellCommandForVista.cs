@@ -18,7 +18,7 @@ namespace RingMenuForOS
         public static extern int EnumChildWindows(int hwnd, WindowEnumDelegate del, int lParam); 
         public delegate int WindowEnumDelegate(int hwnd, int lParam);
         
-        private int handleWindofDef = 0;
+        private int handleWindowDef = 0;
 
         private string checkClassName; // check whether it is backgroud or right click an item
 
@@ -396,20 +396,20 @@ namespace RingMenuForOS
                 }
                 else // another sample : C:\Windows\ShellNew
                 {
-                    string shellNewDirecotry = Environment.GetFolderPath(Environment.SpecialFolder.Templates);
-                    if (File.Exists(shellNewDirecotry + "\\" + iFileName))
+                    string shellNewDirectory = Environment.GetFolderPath(Environment.SpecialFolder.Templates);
+                    if (File.Exists(shellNewDirectory + "\\" + iFileName))
                     {
-                        File.Copy(shellNewDirecotry + "\\" + iFileName, targetName);
+                        File.Copy(shellNewDirectory + "\\" + iFileName, targetName);
                     }
                     else
                     {
-                        string windowShellNewDirecotry = Environment.GetFolderPath(Environment.SpecialFolder.System);
+                        string windowShellNewDirectory = Environment.GetFolderPath(Environment.SpecialFolder.System);
                         // Removing the last path segment of the system directory gives the Windows
                         // directory. For example, C:\Windows\System32 becomes C:\Windows, and the
                         // result is C:\Windows\SHELLNEW.
-                        windowShellNewDirecotry = windowShellNewDirecotry.Remove(windowShellNewDirecotry.LastIndexOf("\\"));
-                        shellNewDirecotry = windowShellNewDirecotry + "\\SHELLNEW";
-                        File.Copy(shellNewDirecotry + "\\" + iFileName, targetName);
+                        windowShellNewDirectory = windowShellNewDirectory.Remove(windowShellNewDirectory.LastIndexOf("\\"));
+                        shellNewDirectory = windowShellNewDirectory + "\\SHELLNEW";
+                        File.Copy(shellNewDirectory + "\\" + iFileName, targetName);
                     }
                 }
             }
@@ -451,7 +451,7 @@ namespace RingMenuForOS
             {
                 // Reset before each enumeration so a handle found for an earlier window is never
                 // reused when the current window has no matching child.
-                handleWindofDef = 0;
+                handleWindowDef = 0;
                 System.Text.StringBuilder sb = new System.Text.StringBuilder(256);
                 Win32Helper.GetClassName(ringMenuManager.mainWindowHandle, sb, sb.Capacity);
                 string classname = sb.ToString();
@@ -473,9 +473,9 @@ namespace RingMenuForOS
                 EnumChildWindows(ringMenuManager.mainWindowHandle, delEnum, 0);
                 // If no matching child was found, the command is posted to the main window itself.
                 // This covers the background menu case.
-                if (handleWindofDef != 0)
+                if (handleWindowDef != 0)
                 {
-                    Win32Helper.PostMessage(handleWindofDef, 273, wparam, 0);
+                    Win32Helper.PostMessage(handleWindowDef, 273, wparam, 0);
                 }
                 else
                 {
@@ -501,7 +501,7 @@ namespace RingMenuForOS
         /// <summary>
         /// Called once per child window by EnumChildWindows. It always returns nonzero so
         /// enumeration never stops early, which means the last matching child in enumeration order
-        /// wins and ends up in handleWindofDef.
+        /// wins and ends up in handleWindowDef.
         /// </summary>
         public int WindowEnumProc(int hwnd, int lParam)
         {
@@ -510,7 +510,7 @@ namespace RingMenuForOS
             string classname = sb.ToString();
             if (classname == checkClassName)
             {  
-                handleWindofDef = hwnd;
+                handleWindowDef = hwnd;
             }
             return 1;
         }

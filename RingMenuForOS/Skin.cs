@@ -60,15 +60,15 @@ namespace RingMenuForOS
         /// キャッシュされたRingMenuItemを格納しているディクショナリ。
         /// キーはメタデータに記されたname属性。
         /// </summary>
-        public Dictionary<string, RingMenuItem> casheRingMenuItemDictionary { get; set; }
+        public Dictionary<string, RingMenuItem> cacheRingMenuItemDictionary { get; set; }
 
-        public Dictionary<string, string> casheMenuLabe { get; set; }
+        public Dictionary<string, string> cacheMenuLabel { get; set; }
 
         public Skin(string skinFilePath,bool isLoadContent)
         {
             SkinDirectoryPath = Path.GetDirectoryName(skinFilePath) + "/";
-            casheMenuLabe = new Dictionary<string, string>();
-            casheRingMenuItemDictionary = new Dictionary<string, RingMenuItem>();
+            cacheMenuLabel = new Dictionary<string, string>();
+            cacheRingMenuItemDictionary = new Dictionary<string, RingMenuItem>();
 
             XmlDocument doc = new XmlDocument();
             doc.XmlResolver = null;
@@ -120,8 +120,8 @@ namespace RingMenuForOS
                 
                     tree.ShortcutKey = this.getShortcutKey(tree.Label);
                     // A repeated name or label (an empty one included) takes the later item.
-                    casheRingMenuItemDictionary[parentNode.Attributes["name"].Value] = tree;
-                    casheMenuLabe[tree.Label] = parentNode.Attributes["name"].Value;
+                    cacheRingMenuItemDictionary[parentNode.Attributes["name"].Value] = tree;
+                    cacheMenuLabel[tree.Label] = parentNode.Attributes["name"].Value;
                 
             } else {
                 foreach (XmlNode childNode in parentNode.ChildNodes)
