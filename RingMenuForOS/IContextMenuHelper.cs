@@ -139,8 +139,7 @@ namespace RingMenuForOS
                 size = (uint)path.Length;
                 atts = 0;
                 desktopFolder.ParseDisplayName(IntPtr.Zero, IntPtr.Zero, path, ref size, out folder, ref atts);
-                IntPtr realParentFolder = folder;
-                int hr = desktopFolder.BindToObject(realParentFolder, IntPtr.Zero, ref ShellAPI.IID_IShellFolder, out iShellfolderPtr);
+                int hr = desktopFolder.BindToObject(folder, IntPtr.Zero, ref ShellAPI.IID_IShellFolder, out iShellfolderPtr);
 
                 if (hr == (int)ShellAPI.S_OK)
                 {
@@ -299,8 +298,7 @@ namespace RingMenuForOS
                 size = (uint)path.Length;
                 atts = 0;
                 desktopFolder.ParseDisplayName(IntPtr.Zero, IntPtr.Zero, path, ref size, out folder, ref atts);
-                IntPtr realParentFolder = folder;
-                int hr = desktopFolder.BindToObject(realParentFolder, IntPtr.Zero, ref ShellAPI.IID_IShellFolder, out iShellfolderPtr);
+                int hr = desktopFolder.BindToObject(folder, IntPtr.Zero, ref ShellAPI.IID_IShellFolder, out iShellfolderPtr);
 
                 if (hr == (int)ShellAPI.S_OK){
                     iShellFolder = (IShellFolder)Marshal.GetTypedObjectForIUnknown(iShellfolderPtr, typeof(IShellFolder));
@@ -437,8 +435,7 @@ namespace RingMenuForOS
                 size = (uint)path.Length;
                 atts = 0;
                 desktopFolder.ParseDisplayName(IntPtr.Zero, IntPtr.Zero, path, ref size, out folder, ref atts);
-                IntPtr realParentFolder = folder;
-                int hr = desktopFolder.BindToObject(realParentFolder, IntPtr.Zero, ref ShellAPI.IID_IShellFolder, out iShellfolderPtr);
+                int hr = desktopFolder.BindToObject(folder, IntPtr.Zero, ref ShellAPI.IID_IShellFolder, out iShellfolderPtr);
 
                 if (hr == (int)ShellAPI.S_OK)
                 {

@@ -161,9 +161,7 @@ namespace RingMenuForOS
         /// </summary>
         private void CascadeWindows(int toolBarCommand)
         {
-            List<IntPtr> windowHandleList = new List<IntPtr>();
-
-            windowHandleList = getWindowHandleListFromToolBarCommand(toolBarCommand);
+            List<IntPtr> windowHandleList = getWindowHandleListFromToolBarCommand(toolBarCommand);
 
             foreach (IntPtr window in windowHandleList)
             {
@@ -173,7 +171,7 @@ namespace RingMenuForOS
             System.Threading.Thread.Sleep(100);
             // Passes only the listed handles, so windows outside the group stay where they are. An
             // empty list gives a count of 0.
-            int CascadeResult = Win32Helper.CascadeWindows(IntPtr.Zero, 0, IntPtr.Zero, (uint)windowHandleList.Count, windowHandleList.ToArray());
+            Win32Helper.CascadeWindows(IntPtr.Zero, 0, IntPtr.Zero, (uint)windowHandleList.Count, windowHandleList.ToArray());
         }
 
         //上下位置で整列
@@ -195,8 +193,7 @@ namespace RingMenuForOS
         /// </summary>
         private void TileWindowsVertical(int toolBarCommand)
         {
-            List<IntPtr> windowHandleList = new List<IntPtr>();
-            windowHandleList = getWindowHandleListFromToolBarCommand(toolBarCommand);
+            List<IntPtr> windowHandleList = getWindowHandleListFromToolBarCommand(toolBarCommand);
             foreach (IntPtr window in windowHandleList)
             {
                 WMSysCommand(window.ToInt32(), 0xF120);
@@ -204,7 +201,7 @@ namespace RingMenuForOS
             System.Threading.Thread.Sleep(100);
             // The second argument selects the tiling direction. This method passes 0, and
             // TileWindowsHorizontal passes 1.
-            int TileResult = Win32Helper.TileWindows(IntPtr.Zero, 0, IntPtr.Zero, (uint)windowHandleList.Count, windowHandleList.ToArray());
+            Win32Helper.TileWindows(IntPtr.Zero, 0, IntPtr.Zero, (uint)windowHandleList.Count, windowHandleList.ToArray());
         }
 
         //左右位置で整列
@@ -221,15 +218,14 @@ namespace RingMenuForOS
         }
         private void TileWindowsHorizontal(int toolBarCommand)
         {
-            List<IntPtr> windowHandleList = new List<IntPtr>();
-            windowHandleList = getWindowHandleListFromToolBarCommand(toolBarCommand);
+            List<IntPtr> windowHandleList = getWindowHandleListFromToolBarCommand(toolBarCommand);
             foreach (IntPtr window in windowHandleList)
             {
                 // Restores each window before tiling, as in TileWindowsVertical.
                 WMSysCommand(window.ToInt32(), 0xF120);
             }
             System.Threading.Thread.Sleep(100);
-            int TileResult = Win32Helper.TileWindows(IntPtr.Zero, 1, IntPtr.Zero, (uint)windowHandleList.Count, windowHandleList.ToArray());
+            Win32Helper.TileWindows(IntPtr.Zero, 1, IntPtr.Zero, (uint)windowHandleList.Count, windowHandleList.ToArray());
         }
 
         //ウィンドウを閉じる
@@ -239,9 +235,7 @@ namespace RingMenuForOS
         }
         private void CloseWindows(int toolBarCommand)
         {
-            List<IntPtr> windowHandleList = new List<IntPtr>();
-
-            windowHandleList = getWindowHandleListFromToolBarCommand(toolBarCommand);
+            List<IntPtr> windowHandleList = getWindowHandleListFromToolBarCommand(toolBarCommand);
             foreach (IntPtr window in windowHandleList)
             {
                 // 0xF060 is SC_CLOSE. It is posted, so each window can still ask to save or
@@ -257,9 +251,7 @@ namespace RingMenuForOS
         }
         private void MinimumWindows(int toolBarCommand)
         {
-            List<IntPtr> windowHandleList = new List<IntPtr>();
-
-            windowHandleList = getWindowHandleListFromToolBarCommand(toolBarCommand);
+            List<IntPtr> windowHandleList = getWindowHandleListFromToolBarCommand(toolBarCommand);
             foreach (IntPtr window in windowHandleList)
             {
                 // 0xF020 is SC_MINIMIZE.
@@ -455,8 +447,6 @@ namespace RingMenuForOS
         /// </summary>
         public void invokeCommandForShell(String cmd, Boolean isUsingGetCommandStringWithIContextMenu)
         {
-            StringBuilder className = new StringBuilder(1024);
-
             IntPtr desktopFolderPtr = new IntPtr();
             Win32Helper.SHGetDesktopFolder(out desktopFolderPtr);
             IShellFolder desktopShellFolder = (IShellFolder)Marshal.GetTypedObjectForIUnknown(desktopFolderPtr, typeof(IShellFolder));
@@ -506,14 +496,12 @@ namespace RingMenuForOS
                 uAttr = 0;
                 desktopShellFolder.ParseDisplayName(IntPtr.Zero, IntPtr.Zero, parentFolderPath, ref length, out parentPidl, ref uAttr);
 
-                IntPtr pidl1 = parentPidl;
                 //親IDLからShellFolderを取得
-                if (desktopShellFolder.BindToObject(pidl1, IntPtr.Zero, ref ShellAPI.IID_IShellFolder, out parentShellFolderPtr) == 0)
+                if (desktopShellFolder.BindToObject(parentPidl, IntPtr.Zero, ref ShellAPI.IID_IShellFolder, out parentShellFolderPtr) == 0)
                 {
                     parentShellFolder = (IShellFolder)Marshal.GetTypedObjectForIUnknown(parentShellFolderPtr, typeof(IShellFolder));
                 }
 
-                uint length1 = (uint)ringMenuManager.SelectedFilePathList[0].Length;
                 uint uAttr1 = 0;
 
                 string childFilePath = Path.GetFileName(ringMenuManager.SelectedFilePathList[0]);
@@ -525,7 +513,6 @@ namespace RingMenuForOS
                 }
                 uint uLen = (uint)childFilePath.Length;
 
-                StringBuilder sb1 = new StringBuilder(1024);
                 if (ringMenuManager.IsBackgroundMenu)
                 {
                     //背景メニュー。。
@@ -674,8 +661,6 @@ namespace RingMenuForOS
             List<String> menuList = new List<String>();
 
             //指定されたファイルから、子IDLを取得する。
-            StringBuilder className = new StringBuilder(1024);
-
             IntPtr desktopFolderPtr = new IntPtr();
             Win32Helper.SHGetDesktopFolder(out desktopFolderPtr);
             IShellFolder desktopShellFolder = (IShellFolder)Marshal.GetTypedObjectForIUnknown(desktopFolderPtr, typeof(IShellFolder));
@@ -699,14 +684,12 @@ namespace RingMenuForOS
             uint uAttr = 0;
             desktopShellFolder.ParseDisplayName(IntPtr.Zero, IntPtr.Zero, parentFolderPath, ref length, out parentPidl, ref uAttr);
 
-            IntPtr pidl1 = parentPidl;
             //親IDLからShellFolderを取得
-            if (desktopShellFolder.BindToObject(pidl1, IntPtr.Zero, ref ShellAPI.IID_IShellFolder, out parentShellFolderPtr) == 0)
+            if (desktopShellFolder.BindToObject(parentPidl, IntPtr.Zero, ref ShellAPI.IID_IShellFolder, out parentShellFolderPtr) == 0)
             {
                 parentShellFolder = (IShellFolder)Marshal.GetTypedObjectForIUnknown(parentShellFolderPtr, typeof(IShellFolder));
             }
 
-            uint length1 = (uint)path.Length;
             uint uAttr1 = 0;
 
             string childFilePath = Path.GetFileName(path);
@@ -716,7 +699,6 @@ namespace RingMenuForOS
             }
             uint uLen = (uint)childFilePath.Length;
 
-            StringBuilder sb1 = new StringBuilder(1024);
             //ファイルメニュー
             parentShellFolder.ParseDisplayName(IntPtr.Zero, IntPtr.Zero, childFilePath, ref uLen, out childPidlArray[0], ref uAttr1);
 
@@ -746,7 +728,7 @@ namespace RingMenuForOS
                         menuList.Add(menuLabel.ToString());
                     }
                 }
-                catch (Exception ex)
+                catch (Exception)
                 {
                 }
                 finally
@@ -1099,16 +1081,11 @@ namespace RingMenuForOS
 
         public void ShellExecuteForFile(String value)
         {
-            String shellParam = value;
-
-            shellExecute(shellParam, ringMenuManager.SelectedFilePathList[0], 0);
+            shellExecute(value, ringMenuManager.SelectedFilePathList[0], 0);
         }
 
         public void OpenShell(Object sender, RoutedEventArgs e)
         {
-            RingMenuItem ringMenuItem = sender as RingMenuItem;
-            String filePath = ringMenuItem.Value;
-
             // A length-3 path such as "C:\" is a drive. It is opened through ShellExecute, and
             // other items by pressing Enter in the focused window.
             if (ringMenuManager.SelectedFilePathList[0].Length == 3)
@@ -1316,8 +1293,7 @@ namespace RingMenuForOS
             RegistryKey MuiCache = Microsoft.Win32.Registry.CurrentUser.OpenSubKey("Software\\Classes\\Local Settings\\Software\\Microsoft\\Windows\\Shell\\MuiCache");
             if (MuiCache.GetValue(programFilePath) != null)
             {
-                String programName = MuiCache.GetValue(programFilePath).ToString();
-                return programName;
+                return MuiCache.GetValue(programFilePath).ToString();
             }
             return programFilePath;
         }

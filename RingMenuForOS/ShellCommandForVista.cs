@@ -24,7 +24,7 @@ namespace RingMenuForOS
 
         public ShellCommandForVista(RingMenuManager _ringMenuManager)
             : base(_ringMenuManager)
-        { ringMenuManager = _ringMenuManager; }
+        { }
 
         public ShellCommandForVista()
         { }

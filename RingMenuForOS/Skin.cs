@@ -103,8 +103,7 @@ namespace RingMenuForOS
 
         public static Skin GetSkin(string skinFilePath, bool isLoadContent) {
             try {
-                Skin skin = new Skin(skinFilePath, isLoadContent); 
-                return skin;
+                return new Skin(skinFilePath, isLoadContent);
             }catch{
                 return null;
             }
@@ -137,10 +136,8 @@ namespace RingMenuForOS
                 if (pos == labelText.Length - 1) return Key.None;
                 char key = labelText[pos + 1];
                 KeyConverter conv = new KeyConverter();
-                string keyStr = key.ToString();
                 try {
-                    Key shortcutKey = (Key)conv.ConvertFromString(keyStr);
-                    return shortcutKey;
+                    return (Key)conv.ConvertFromString(key.ToString());
                 } catch {
                     return Key.None;
                 }
