@@ -948,7 +948,7 @@ namespace RingMenuForOS
             // for paste.
             if (className.ToString() == "CabinetWClass")
             {
-                WMCommand("28698");
+                WMCommand(((uint)ShellLib.WMCommandWparam.Paste).ToString());
             }
             else
             {
@@ -977,7 +977,7 @@ namespace RingMenuForOS
             Win32Helper.GetClassName(ringMenuManager.mainWindowHandle, className, className.Capacity);
             if (className.ToString() == "CabinetWClass")
             {
-                WMCommand("41504");
+                WMCommand(((uint)ShellLib.WMCommandWparam.Reflesh).ToString());
             }
             else
             {

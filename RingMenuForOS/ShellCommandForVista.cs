@@ -94,12 +94,12 @@ namespace RingMenuForOS
                 }
                 else
                 {  
-                    WMCommand("28691"); 
+                    WMCommand(((uint)ShellLib.WMCommandWparam.Properties).ToString()); 
                 }
             }
             else
             {  
-                WMCommand("28691"); 
+                WMCommand(((uint)ShellLib.WMCommandWparam.Properties).ToString()); 
             }
         }
 
