@@ -159,9 +159,9 @@ namespace RingMenuForOS
         /// Brings each window of the group to the top, 10 ms apart, before cascading. This sets
         /// their z-order for the cascade. The 100 ms wait lets those activations settle.
         /// </summary>
-        private void CascadeWindows(int toolBarCommand)
+        private void CascadeWindows(int toolBarIndex)
         {
-            List<IntPtr> windowHandleList = getWindowHandleListFromToolBarCommand(toolBarCommand);
+            List<IntPtr> windowHandleList = getWindowHandleListFromToolBarIndex(toolBarIndex);
 
             foreach (IntPtr window in windowHandleList)
             {
@@ -191,9 +191,9 @@ namespace RingMenuForOS
         /// can size them. The messages are posted, so the 100 ms sleep gives them time to be
         /// handled.
         /// </summary>
-        private void TileWindowsVertical(int toolBarCommand)
+        private void TileWindowsVertical(int toolBarIndex)
         {
-            List<IntPtr> windowHandleList = getWindowHandleListFromToolBarCommand(toolBarCommand);
+            List<IntPtr> windowHandleList = getWindowHandleListFromToolBarIndex(toolBarIndex);
             foreach (IntPtr window in windowHandleList)
             {
                 WMSysCommand(window.ToInt32(), 0xF120);
@@ -216,9 +216,9 @@ namespace RingMenuForOS
 
             TileWindowsHorizontal(ringMenuManager.CurrentToolBarIndex);
         }
-        private void TileWindowsHorizontal(int toolBarCommand)
+        private void TileWindowsHorizontal(int toolBarIndex)
         {
-            List<IntPtr> windowHandleList = getWindowHandleListFromToolBarCommand(toolBarCommand);
+            List<IntPtr> windowHandleList = getWindowHandleListFromToolBarIndex(toolBarIndex);
             foreach (IntPtr window in windowHandleList)
             {
                 // Restores each window before tiling, as in TileWindowsVertical.
@@ -233,9 +233,9 @@ namespace RingMenuForOS
         {
             CloseWindows(ringMenuManager.CurrentToolBarIndex);
         }
-        private void CloseWindows(int toolBarCommand)
+        private void CloseWindows(int toolBarIndex)
         {
-            List<IntPtr> windowHandleList = getWindowHandleListFromToolBarCommand(toolBarCommand);
+            List<IntPtr> windowHandleList = getWindowHandleListFromToolBarIndex(toolBarIndex);
             foreach (IntPtr window in windowHandleList)
             {
                 // 0xF060 is SC_CLOSE. It is posted, so each window can still ask to save or
@@ -249,9 +249,9 @@ namespace RingMenuForOS
         {
             MinimumWindows(ringMenuManager.CurrentToolBarIndex);
         }
-        private void MinimumWindows(int toolBarCommand)
+        private void MinimumWindows(int toolBarIndex)
         {
-            List<IntPtr> windowHandleList = getWindowHandleListFromToolBarCommand(toolBarCommand);
+            List<IntPtr> windowHandleList = getWindowHandleListFromToolBarIndex(toolBarIndex);
             foreach (IntPtr window in windowHandleList)
             {
                 // 0xF020 is SC_MINIMIZE.
@@ -265,7 +265,7 @@ namespace RingMenuForOS
         /// data is zero, which marks the next group. Example: group button at 3 and buttons 4 and 5
         /// carry windows, while 6 has zero data. The result then holds buttons 4 and 5.
         /// </summary>
-        private List<IntPtr> getWindowHandleListFromToolBarCommand(int toolBarCommand)
+        private List<IntPtr> getWindowHandleListFromToolBarIndex(int toolBarIndex)
         {
             int toolbarHandle = Win32Helper.GetToolbarWindowHandle();
             int currentToolBarIndex = ringMenuManager.CurrentToolBarIndex;
